@@ -1,10 +1,7 @@
 using System;
-using NorvaDex.Constants;
 using UnityEngine;
-using NorvaDex.Events;
 using NorvaDex.Patterns;
 using NorvaDex.Utils;
-using Actor = BasePlayActor;
 
 public abstract class BasePopupUI : BaseUI
 {

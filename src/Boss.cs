@@ -265,11 +265,11 @@ public class Boss : MonoBehaviour
 
                         if (bossType == BOSS_TYPE.BigMouth)
                         {
-                            SoundManager.PlaySound(SoundManager.Type.SOUND_BIGMOUTH_DIE);
+                            SoundManager.PlaySound((int)Global.GAME_SOUND.BigMouthDie);
                         }
                         else
                         {
-                            SoundManager.PlaySound(SoundManager.Type.SOUND_BIGCOOKIE_DIE);
+                            SoundManager.PlaySound((int)Global.GAME_SOUND.CookieDie);
                         }
                         return;
                     }
@@ -471,7 +471,7 @@ public class Boss : MonoBehaviour
         {
             if (bossType == BOSS_TYPE.BigMouth)
             {
-                SoundManager.PlaySound(SoundManager.Type.SOUND_BIGMOUTH_ATTACK);
+                SoundManager.PlaySound((int)Global.GAME_SOUND.BigMouthThrow);
             }
 
             if (curBall1 != null)
@@ -549,7 +549,7 @@ public class Boss : MonoBehaviour
         else
         {
             playAnim(ANIM_STATE.jumpAttack.ToString());
-            SoundManager.PlaySound(SoundManager.Type.SOUND_CATKAPOW);
+            SoundManager.PlaySound((int)Global.GAME_SOUND.Jump);
         }
         attacking = true;
 
@@ -564,7 +564,7 @@ public class Boss : MonoBehaviour
     /// </summary>
     public void cookieBossThrowBall()
     {
-        SoundManager.PlaySound(SoundManager.Type.SOUND_COOKIEBOSS_ATTACK);
+        SoundManager.PlaySound((int)Global.GAME_SOUND.CookieThrow);
         if (curBall1 != null)
         {
             curBall1MovingX = true;
@@ -733,11 +733,11 @@ public class Boss : MonoBehaviour
 
         if (bossType == BOSS_TYPE.BigMouth)
         {
-            SoundManager.PlaySound(SoundManager.Type.SOUND_BOSSTALK01);
+            SoundManager.PlaySound((int)Global.GAME_SOUND.BigMouthSpeak);
         }
         else
         {
-            SoundManager.PlaySound(SoundManager.Type.SOUND_BOSSTALK02);
+            SoundManager.PlaySound((int)Global.GAME_SOUND.CookieSpeak);
         }
     }
 }

@@ -1,5 +1,3 @@
-using NorvaDex.Constants;
-using NorvaDex.Events;
 using NorvaDex.Interfaces;
 using NorvaDex.Patterns;
 using NorvaDex.Utils;

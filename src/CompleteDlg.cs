@@ -1,7 +1,6 @@
 using UnityEngine;
 using NorvaDex.Utils;
 using Prime31;
-using NorvaDex.Logging;
 using NorvaDex.Patterns;
 
 
@@ -107,7 +106,7 @@ public class CompleteDlg : FrameDlg
         {
             effectCamera = CompleteEffect.transform.parent.GetComponent<Camera>();
         }
-        SoundManager.PlaySound(SoundType.Complete);
+        SoundManager.PlaySound((int)Global.GAME_SOUND.GameComplete);
         effectCamera.depth = 50;
 
         if (realShow)
@@ -373,15 +372,15 @@ public class CompleteDlg : FrameDlg
             starSound++;
             if (starSound == 0)
             {
-                SoundManager.PlaySound(SoundType.Star1);
+                SoundManager.PlaySound((int)Global.GAME_SOUND.Star1);
             }
             else if (starSound == 1)
             {
-                SoundManager.PlaySound(SoundType.Star2);
+                SoundManager.PlaySound((int)Global.GAME_SOUND.Star2);
             }
             else if (starSound == 2)
             {
-                SoundManager.PlaySound(SoundType.Star3);
+                SoundManager.PlaySound((int)Global.GAME_SOUND.Star3);
             }
             Transform star = stars[curStarId];            
             CommonUtil.SetActiveSelf(star.gameObject, true);
@@ -421,7 +420,7 @@ public class CompleteDlg : FrameDlg
         {
             return;
         }
-        SoundManager.PlaySound(SoundType.Button);
+        SoundManager.PlaySound((int)Global.GAME_SOUND.Click);
 
         string name=UICamera.lastHit.transform.name;
         clickedBtnName = name;
@@ -429,12 +428,12 @@ public class CompleteDlg : FrameDlg
         {
             case "Menu":
                 Hide();
-                Facade.Instance.SendNotification(FacadeMessage.MSG_UI_PlayMenu);
+                Facade.Instance.SendNotification(Notifications.SHOW_SELECT_LEVEL);
                 break;
             case "Restart":
                 Hide();
                 LevelItem.clickedItemName = SelectLevel.curBigLevel + "_" + SelectLevel.curSubLevel;
-                Facade.Instance.SendNotification(FacadeMessage.MSG_Enter_Game, "lv"+SelectLevel.curBigLevel);
+                Facade.Instance.SendNotification(Notifications.ENTER_GAME, "lv"+SelectLevel.curBigLevel);
                 break;
             case "Next":                
                 Hide();
@@ -442,7 +441,7 @@ public class CompleteDlg : FrameDlg
                 // the menu instead.
                 if (SelectLevel.curSubLevel == nextSubLevel && SelectLevel.curBigLevel == nextBigLevel)
                 {
-                    Facade.Instance.SendNotification(FacadeMessage.MSG_UI_PlayMenu);
+                    Facade.Instance.SendNotification(Notifications.SHOW_SELECT_LEVEL);
                 }
                 else
                 {
@@ -453,11 +452,11 @@ public class CompleteDlg : FrameDlg
                     if (LocalDB.sceneUnlocked[nextBigLevel])
                     {
                         LevelItem.clickedItemName = nextBigLevel + "_" + nextSubLevel;
-                        Facade.Instance.SendNotification(FacadeMessage.MSG_UI_LevelSelected, false);
+                        Facade.Instance.SendNotification(Notifications.SHOW_SHOP, false);
                     }
                     else
                     {
-                        Facade.Instance.SendNotification(FacadeMessage.MSG_UI_PlayMenu);
+                        Facade.Instance.SendNotification(Notifications.SHOW_SELECT_LEVEL);
                     }
                 }
                 break;
@@ -533,7 +532,7 @@ public class CompleteDlg : FrameDlg
                             jumpStar.scaleTo(0.4f, stars[0].localScale * 4).setOnCompleteHandler(delegate(AbstractGoTween obj2)
                             {
                                 CommonUtil.SetActiveSelf(jumpStar.gameObject, false);
-                                Facade.Instance.SendNotification(FacadeMessage.MSG_UI_Show_Chest, true);
+                                Facade.Instance.SendNotification(Notifications.SHOW_SLOT, true);
                             });
                         });
                     }
@@ -549,7 +548,7 @@ public class CompleteDlg : FrameDlg
         }
         else
         {
-            Facade.Instance.SendNotification(FacadeMessage.MSG_UI_Show_Chest, true);
+            Facade.Instance.SendNotification(Notifications.SHOW_SLOT, true);
         }
     }
 

@@ -18,8 +18,8 @@ public class ExitDlg : BasePopupUI {
             case "Yes":
                 Hide();
 
-                SoundManager.PlaySound(SoundType.DialogOk);
-                Facade.Instance.SendNotification(FacadeMessage.MSG_UI_ExitGame);
+                SoundManager.PlaySound((int)Global.MAIN_MENU_SOUND.Exit);
+                Facade.Instance.SendNotification(Notifications.MAIN_STOP_SCENE_RUN);
                 // Quit waits 0.35s so the exit notification and sound can play first.
                 IceTimer.Start(0.35f, 1, null, delegate()
                 {
@@ -27,7 +27,7 @@ public class ExitDlg : BasePopupUI {
                 });
                 break;
             case "No":
-                SoundManager.PlaySound(SoundType.Button);
+                SoundManager.PlaySound((int)Global.MAIN_MENU_SOUND.Click);
                 Hide();
                 break;
         }

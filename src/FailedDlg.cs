@@ -52,7 +52,7 @@ public class FailedDlg: FrameDlg
             Game.instance.pause(false);
         }
         GameUI.instance.endProgress(true);
-        SoundManager.PlaySound(SoundType.Failed);        
+        SoundManager.PlaySound((int)Global.GAME_SOUND.GameFailed);        
         base.Show();
 
         if (failedTitle == null)
@@ -75,7 +75,7 @@ public class FailedDlg: FrameDlg
 
     public void OnClick()
     {
-        SoundManager.PlaySound(SoundType.Button);
+        SoundManager.PlaySound((int)Global.GAME_SOUND.Click);
 
         string name = UICamera.lastHit.transform.name;
         switch (name)
@@ -85,7 +85,7 @@ public class FailedDlg: FrameDlg
                 clickedMenu = true;
                 if (LocalDB.secretCarUnlocked)
                 {
-                    Facade.Instance.SendNotification(FacadeMessage.MSG_UI_PlayMenu);
+                    Facade.Instance.SendNotification(Notifications.SHOW_SELECT_LEVEL);
                 }
                 else
                 {
@@ -94,7 +94,7 @@ public class FailedDlg: FrameDlg
                     // there.
                     IceTimer.Start(0.1f,1,null,delegate
                     {
-                        Facade.Instance.SendNotification(FacadeMessage.MSG_UI_SecretCarDlg);
+                        Facade.Instance.SendNotification(Notifications.SHOW_SECRET_CAR_DLG);
                     });
                 }
                 break;
@@ -104,14 +104,14 @@ public class FailedDlg: FrameDlg
                 if (LocalDB.secretCarUnlocked)
                 {
                     LevelItem.clickedItemName = SelectLevel.curBigLevel + "_" + SelectLevel.curSubLevel;
-                    Facade.Instance.SendNotification(FacadeMessage.MSG_Enter_Game, "lv" + SelectLevel.curBigLevel);
+                    Facade.Instance.SendNotification(Notifications.ENTER_GAME, "lv" + SelectLevel.curBigLevel);
                 }
                 else
                 {
                     SecretCarDlg.gameComplete = false;
                     IceTimer.Start(0.1f, 1, null, delegate
                     {
-                        Facade.Instance.SendNotification(FacadeMessage.MSG_UI_SecretCarDlg);
+                        Facade.Instance.SendNotification(Notifications.SHOW_SECRET_CAR_DLG);
                     });
                 }
                 break;

@@ -301,9 +301,9 @@ public class Game : MonoBehaviour
                     scene.name = info.name;
                     scenes.Add(scene);
                 }
-                position.x = info.x;
-                position.y = info.y;
-                position.z = info.z;
+                position.x = (float)info.x;
+                position.y = (float)info.y;
+                position.z = (float)info.z;
                 scene.transform.position = position;
                 scene.transform.eulerAngles = Vector3.zero;
             }
@@ -332,13 +332,13 @@ public class Game : MonoBehaviour
                     p.name = o.name;
                     ornaments.Add(p);
                 }
-                position.x = o.x;
-                position.y = o.y;
-                position.z = o.z;
+                position.x = (float)o.x;
+                position.y = (float)o.y;
+                position.z = (float)o.z;
                 p.position = position;
-                angle.x = o.aX;
-                angle.y = o.aY;
-                angle.z = o.aZ;
+                angle.x = (float)o.aX;
+                angle.y = (float)o.aY;
+                angle.z = (float)o.aZ;
                 p.eulerAngles = angle;
             }
         }
@@ -368,9 +368,9 @@ public class Game : MonoBehaviour
                     item.name = pro.name;
                     items.Add(item);
                 }
-                position.x = pro.x;
-                position.y = pro.y;
-                position.z = pro.z;
+                position.x = (float)pro.x;
+                position.y = (float)pro.y;
+                position.z = (float)pro.z;
                 item.reset(position, pro.id);
             }
         }
@@ -731,12 +731,12 @@ public class Game : MonoBehaviour
             {
                 if (TaltetixFacade.Instance.IsBillingSupported())
                 {
-                    TaltetixFacade.Instance.DoBilling((int)BillingCode.ReviveStyle);
+                    TaltetixFacade.Instance.DoBilling(Global.BUY_REVIVE);
                 }
             }
             else
             {
-                ((INotifier)Facade.Instance).SendNotification((int)GameNotification.Task_Show_ReviveDlg);
+                ((INotifier)Facade.Instance).SendNotification(Notifications.SHOW_REVIVE);
             }
             enabled = false;
             PlayerCar.instance.enabled = false;
@@ -907,7 +907,7 @@ public class Game : MonoBehaviour
                 camTrans.position = pos;
                 PlayerCar.instance.bossGo();
                 gameMask.alpha = 1;
-                SoundManager.PlaySound((int)SoundCode.fightBoss);
+                SoundManager.PlaySound((int)Global.GAME_SOUND.Go);
                 GameUI.instance.meetBoss();
                 Go.to(gameMask, 0.5f, new GoTweenConfig().floatProp("alpha", 0.1f, false)).setOnCompleteHandler((d) =>
                 {

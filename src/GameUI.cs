@@ -1820,7 +1820,7 @@ public class GameUI : BaseUI {
 		transform.Find("Percent").gameObject.SetActiveRecursively(false);
 		progress = transform.Find("BossProgress");
 		progress.gameObject.SetActiveRecursively(true);
-		if (boss.bossType == Boss.Type.BigMouth) {
+		if (boss.bossType == Boss.BOSS_TYPE.BigMouth) {
 			bossIcon = progress.Find("BigMouth");
 			progress.Find("BigCookie").gameObject.active = false;
 		} else {

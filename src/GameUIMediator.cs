@@ -90,33 +90,33 @@ public class GameUIMediator : Mediator {
 	public override IList<int> ListNotificationInterests () {
 		List<int> l = new List<int>();
 		
-		l.Add(Constants.LOADING_SELECTLEVEL);
-		l.Add(Constants.SHOW_COMPLETE);
-		l.Add(Constants.SHOW_PAUSE);
-		l.Add(Constants.LOADING_GAMELEVEL);
+		l.Add(Notifications.SHOW_SELECT_LEVEL);
+		l.Add(Notifications.SHOW_COMPLETE_DLG);
+		l.Add(Notifications.SHOW_PAUSE_DLG);
+		l.Add(Notifications.ENTER_GAME);
 		
-		l.Add(Constants.SHOW_FAILED);
-		l.Add(Constants.SHOW_HELP);
-		l.Add(Constants.MAGNET_NO_ENOUGH);
-		l.Add(Constants.SHIELD_NO_ENOUGH);
-		l.Add(Constants.REVIVE);
-		l.Add(Constants.REVIEW);
-		l.Add(Constants.SHOW_SLOT);
-		l.Add(Constants.REFRESH_REWARD_BTNS);
-		l.Add(Constants.BUY_HALF_SUCCESS);
-		l.Add(Constants.BUY_HALF_FAIL);
-		l.Add(Constants.MAGNET_CANCEL);
-		l.Add(Constants.SHIELD_CANCEL);
-		l.Add(Constants.GOLD_NO_ENOUGH);
-		l.Add(Constants.SHOW_ALL_HELP);
-		l.Add(Constants.TO_MAIN_MENU);
-		l.Add(Constants.SHOW_GIFT);
+		l.Add(Notifications.SHOW_FAILED);
+		l.Add(Notifications.SHOW_HELP);
+		l.Add(Notifications.SHOW_MAGNET_NO_ENOUGH);
+		l.Add(Notifications.SHOW_SHIELD_NO_ENOUGH);
+		l.Add(Notifications.SHOW_REVIVE);
+		l.Add(Notifications.SHOW_REVIEW);
+		l.Add(Notifications.SHOW_SLOT);
+		l.Add(Notifications.SHOW_COMPLETE_BTNS);
+		l.Add(Notifications.RECEIVE_PAYMENT_SUCCESS);
+		l.Add(Notifications.RECEIVE_PAYMENT_FAIL);
+		l.Add(Notifications.HIDE_MAGNET_NO_ENOUGH);
+		l.Add(Notifications.HIDE_SHIELD_NO_ENOUGH);
+		l.Add(Notifications.SHOW_GOLD_NO_ENOUGH);
+		l.Add(Notifications.SHOW_ALL_HELP);
+		l.Add(Notifications.SHOW_MAIN);
+		l.Add(Notifications.SHOW_GIFT_DLG);
 		l.Add(32);
-		l.Add(Constants.TO_SHOP);
-		l.Add(Constants.SHOW_SECRET_CAR);
-		l.Add(Constants.SHOW_TASK);
-		l.Add(Constants.REFRESH_CAR_TIMER);
-		l.Add(Constants.SHOW_CHEAT_DLG);
+		l.Add(Notifications.SHOW_SHOP);
+		l.Add(Notifications.SHOW_SECRET_CAR_DLG);
+		l.Add(Notifications.SHOW_TASK_DLG);
+		l.Add(Notifications.UPDATE_NUMS);
+		l.Add(Notifications.SHOW_CHEAT_DLG);
 		
 		return l;
 	}
@@ -130,23 +130,23 @@ public class GameUIMediator : Mediator {
 		int name = notification.Name;
 		System.Action action = notification.Action;
 		switch (name) {
-		case Constants.LOADING_SELECTLEVEL:
+		case Notifications.SHOW_SELECT_LEVEL:
 			// The mediator is removed before loading starts, so later notifications can't reach
 			// the dialogs of the scene being left.
 			Facade.Instance.RemoveMediator(MediatorName);
 			loading.Load("SelectLevel");
 			break;
-		case Constants.SHOW_PAUSE:
+		case Notifications.SHOW_PAUSE_DLG:
 			pause.Show();
 			break;
-		case Constants.SHOW_COMPLETE:
+		case Notifications.SHOW_COMPLETE_DLG:
 			complete.Show((bool)o);
 			break;
-		case Constants.LOADING_GAMELEVEL:
+		case Notifications.ENTER_GAME:
 			Facade.Instance.RemoveMediator(MediatorName);
 			loading.Load("lv0");
 			break;
-		case Constants.SHOW_FAILED:
+		case Notifications.SHOW_FAILED:
 			// The help and purchase prompts close first so they aren't left on top of the failed
 			// dialog.
 			help.Hide();
@@ -154,7 +154,7 @@ public class GameUIMediator : Mediator {
 			shieldNoEnough.Hide();
 			failed.Show();
 			break;
-		case Constants.SHOW_HELP:
+		case Notifications.SHOW_HELP:
 			// A null body shows help entry 0.
 			int helpId = 0;
 			if(o!=null){
@@ -162,19 +162,19 @@ public class GameUIMediator : Mediator {
 			}
 			help.Show(helpId);
 			break;
-		case Constants.MAGNET_NO_ENOUGH:
+		case Notifications.SHOW_MAGNET_NO_ENOUGH:
 			magnetNoEnough.Show();
 			break;
-		case Constants.SHIELD_NO_ENOUGH:
+		case Notifications.SHOW_SHIELD_NO_ENOUGH:
 			shieldNoEnough.Show();
 			break;
-		case Constants.REVIVE:
+		case Notifications.SHOW_REVIVE:
 			revive.Show();
 			break;
-		case Constants.REVIEW:
+		case Notifications.SHOW_REVIEW:
 			review.Show();
 			break;
-		case Constants.SHOW_SLOT:
+		case Notifications.SHOW_SLOT:
 			// A null body means the gift dialog may follow.
 			bool needShowGiftDlg = true;
 			if(o!=null){
@@ -182,39 +182,39 @@ public class GameUIMediator : Mediator {
 			}
 			slot.Show(needShowGiftDlg);
 			break;
-		case Constants.REFRESH_REWARD_BTNS:
+		case Notifications.SHOW_COMPLETE_BTNS:
 			complete.showBtns();
 			break;
-		case Constants.BUY_HALF_SUCCESS:
+		case Notifications.RECEIVE_PAYMENT_SUCCESS:
 			GameUI.instance.receivePayment((int)o);
 			break;
-		case Constants.BUY_HALF_FAIL:
+		case Notifications.RECEIVE_PAYMENT_FAIL:
 			GameUI.instance.receivePaymentFail((int)o);
 			break;
-		case Constants.MAGNET_CANCEL:
+		case Notifications.HIDE_MAGNET_NO_ENOUGH:
 			magnetNoEnough.Hide();
 			break;
-		case Constants.SHIELD_CANCEL:
+		case Notifications.HIDE_SHIELD_NO_ENOUGH:
 			shieldNoEnough.Hide();
 			break;
-		case Constants.GOLD_NO_ENOUGH:
+		case Notifications.SHOW_GOLD_NO_ENOUGH:
 			goldNoEnough.Show((int)o);
 			break;
-		case Constants.SHOW_ALL_HELP:
+		case Notifications.SHOW_ALL_HELP:
 			allHelp.Show();
 			break;
-		case Constants.TO_MAIN_MENU:
+		case Notifications.SHOW_MAIN:
 			Facade.Instance.RemoveMediator(MediatorName);
 			loading.Load("MainMenu");
 			break;
-		case Constants.SHOW_GIFT:
+		case Notifications.SHOW_GIFT_DLG:
 			giftDlg.Show((bool)o);
 			break;
 		case 32:
 			Facade.Instance.RemoveMediator(MediatorName);
 			loading.Load("Payment");
 			break;
-		case Constants.TO_SHOP:
+		case Notifications.SHOW_SHOP:
 			// The shop reads these globals after the load, so they must be set before Load is
 			// called.
 			Global.shopShowAllBtn = (bool)o;
@@ -222,15 +222,15 @@ public class GameUIMediator : Mediator {
 			Facade.Instance.RemoveMediator(MediatorName);
 			loading.Load("Shop");
 			break;
-		case Constants.SHOW_SECRET_CAR:
+		case Notifications.SHOW_SECRET_CAR_DLG:
 			secretCar.Show();
 			break;
-		case Constants.SHOW_TASK:
+		case Notifications.SHOW_TASK_DLG:
 			task.Show();
 			break;
-		case Constants.REFRESH_CAR_TIMER:
+		case Notifications.UPDATE_NUMS:
 			break;
-        case Constants.SHOW_CHEAT_DLG:
+        case Notifications.SHOW_CHEAT_DLG:
             cheatDlg.Show();
             break;
 		}

@@ -32,7 +32,7 @@ public class GiftBox : MonoBehaviour {
 	}
 	
 	public void OnClick(){
-		SoundManager.PlaySound( (int)Constants.SOUND_CLICK , -1 ,false , 0 );
+		SoundManager.PlaySound( (int)Global.GAME_SOUND.Click , -1 ,false , 0 );
 		string name = UICamera.lastHit.transform.name;
 		switch(name){
 		// Only the child named Box reacts, and the more-games panel opens only when the config

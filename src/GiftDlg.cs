@@ -31,7 +31,7 @@ public class GiftDlg : FrameDlg {
 	}
 	
 	public void OnClick () {
-		SoundManager.PlaySound( (int)Constants.SOUND_CLICK , -1 ,false , 0 );
+		SoundManager.PlaySound( (int)Global.GAME_SOUND.Click , -1 ,false , 0 );
 		string name = UICamera.lastHit.transform.name;
 		switch(name){
 		case "Cancel":
@@ -40,20 +40,20 @@ public class GiftDlg : FrameDlg {
 			// game, then the slot reward buttons. Each flag is cleared so it fires only once.
 			if(showCompleteDlg){
 				showCompleteDlg = false;
-				Facade.Instance.SendNotification(Constants.SHOW_COMPLETE,true);
+				Facade.Instance.SendNotification(Notifications.SHOW_COMPLETE_DLG,true);
 			}else if(enterGame){
 				enterGame = false;
-				Facade.Instance.SendNotification(Constants.TO_SHOP,false);
+				Facade.Instance.SendNotification(Notifications.SHOW_SHOP,false);
 			}else if(SlotDlg.toGiftDlg){
 				SlotDlg.toGiftDlg = false;
-				Facade.Instance.SendNotification(Constants.REFRESH_REWARD_BTNS);
+				Facade.Instance.SendNotification(Notifications.SHOW_COMPLETE_BTNS);
 			}
 			break;
 		case "Buy":
 			// The purchase starts only when billing is supported. The dialog closes only in the
 			// level-complete case.
 			if(TaltetixFacade.Instance.IsBillingSupported()){
-				TaltetixFacade.Instance.DoBilling(Constants.ProductId.S_LEVEL);
+				TaltetixFacade.Instance.DoBilling(Global.BUY_GIFT_PACKAGE);
 			}
 			if(showCompleteDlg){
 				Hide();

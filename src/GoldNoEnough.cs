@@ -15,7 +15,7 @@ public class GoldNoEnough : BasePopupUI {
 	}
 	
 	public void OnClick () {
-		SoundManager.PlaySound( (int)Constants.SOUND_CLICK , -1 ,false , 0 );
+		SoundManager.PlaySound( (int)Global.GAME_SOUND.Click , -1 ,false , 0 );
 		string name = UICamera.lastHit.transform.name;
 		switch(name){
 		case "Yes":
@@ -23,13 +23,13 @@ public class GoldNoEnough : BasePopupUI {
 			// A non-negative fromId goes straight to the gold purchase.
 			if(fromId>=0){
 				if(TaltetixFacade.Instance.IsBillingSupported()){
-					TaltetixFacade.Instance.DoBilling(Constants.ProductId.S_GOLD);
+					TaltetixFacade.Instance.DoBilling(Global.BUY_GOLD1);
 				}
 			}else if(Global.shopShowAllBtn){
 				Facade.Instance.SendNotification(13);
 			}else{
 				if(TaltetixFacade.Instance.IsBillingSupported()){
-					TaltetixFacade.Instance.DoBilling(Constants.ProductId.S_GOLD);
+					TaltetixFacade.Instance.DoBilling(Global.BUY_GOLD1);
 				}
 			}
 			break;

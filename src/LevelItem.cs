@@ -194,10 +194,10 @@ class LevelItem {
 		// Every other unlocked cell goes to the shop.
 		if (LocalDB.maxSubLevel == 3 && subLevel == 3 && LocalDB.maxBigLevel == 0) {
 			GiftDlg.enterGame = true;
-			Facade.Instance.SendNotification (GameNotify.SHOW_GIFTDLG, false);
+			Facade.Instance.SendNotification (Notifications.SHOW_GIFT_DLG, false);
 		}
 		else {
-			Facade.Instance.SendNotification (GameNotify.SHOW_SHOP_COMMENT, false);
+			Facade.Instance.SendNotification (Notifications.SHOW_SHOP, false);
 		}
 	}
 	#endregion

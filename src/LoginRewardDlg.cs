@@ -35,7 +35,7 @@ public class LoginRewardDlg : FrameDlg {
 	}
 	
 	public void OnClick () {
-		SoundManager.PlaySound( (int)Constants.SOUND_CLICK , -1 ,false , 0 );
+		SoundManager.PlaySound( (int)Global.GAME_SOUND.Click , -1 ,false , 0 );
 		string name = UICamera.lastHit.transform.name;
 		switch(name){
 		case "Buy":
@@ -74,17 +74,17 @@ public class LoginRewardDlg : FrameDlg {
 				}else if(LocalDB.firstEnter){
 					if(LocalDB.startGameTimes%2==0){
 						if(LocalDB.hasNewPlayerGift){
-							Facade.Instance.SendNotification(Constants.SHOW_FIRST_BUY);
+							Facade.Instance.SendNotification(Notifications.SHOW_NEW_PLAYER_GIFT);
 						}else{
-							Facade.Instance.SendNotification(Constants.SHOW_GIFT , false);
+							Facade.Instance.SendNotification(Notifications.SHOW_GIFT_DLG , false);
 						}
 					}
 				} else {
 					if(UnityEngine.Random.Range(0f,1f) < 0.3f) {
 						if(LocalDB.hasNewPlayerGift){
-							Facade.Instance.SendNotification(Constants.SHOW_FIRST_BUY);
+							Facade.Instance.SendNotification(Notifications.SHOW_NEW_PLAYER_GIFT);
 						}else{
-							Facade.Instance.SendNotification(Constants.SHOW_GIFT , false);
+							Facade.Instance.SendNotification(Notifications.SHOW_GIFT_DLG , false);
 						}
 					}
 				}

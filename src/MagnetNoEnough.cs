@@ -48,7 +48,7 @@ public class MagnetNoEnough : FrameDlg {
 			break;
 		case "Close":
 
-			SoundManager.PlaySound( (int)Constants.SOUND_CLICK , -1 ,false , 0 );
+			SoundManager.PlaySound( (int)Global.GAME_SOUND.Click , -1 ,false , 0 );
 			Hide();
 
 			Game.instance.resume(true);
@@ -65,7 +65,7 @@ public class MagnetNoEnough : FrameDlg {
 	/// Gold is reset before it is read for the price check.
 	/// </summary>
 	private void buy(int id){
-		SoundManager.PlaySound( (int)Constants.BUY_CLICK , -1 ,false , 0 );
+		SoundManager.PlaySound( (int)Global.GAME_SOUND.Buy , -1 ,false , 0 );
 		LocalDB.resetGold();
 		// The dialog hides before the check, so the gold prompt can open in its place.
 		Hide();
@@ -83,7 +83,7 @@ public class MagnetNoEnough : FrameDlg {
 		}else{
 			// Passing MAGNET_NO_ENOUGH as fromId means that declining the gold prompt reopens this
 			// dialog.
-			Facade.Instance.SendNotification(Constants.GOLD_NO_ENOUGH , (int)Constants.MAGNET_NO_ENOUGH);
+			Facade.Instance.SendNotification(Notifications.SHOW_GOLD_NO_ENOUGH , (int)Notifications.SHOW_MAGNET_NO_ENOUGH);
 		}
 	}
 	

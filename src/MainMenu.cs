@@ -41,14 +41,14 @@ public class MainMenu : BaseUI
     {
         Debug.LogWarning("call OnPaymentSuccess");
 
-        ((INotifier)Facade.Instance).SendNotification(EngineConst.N_PaymentSuccess, billingId);
+        ((INotifier)Facade.Instance).SendNotification(Notifications.RECEIVE_PAYMENT_SUCCESS, billingId);
     }
 
     static void OnPaymentFailed(int billingId, string data)
     {
         Debug.LogWarning("call OnPaymentFailed");
 
-        ((INotifier)Facade.Instance).SendNotification(EngineConst.N_PaymentFailed, billingId);
+        ((INotifier)Facade.Instance).SendNotification(Notifications.RECEIVE_PAYMENT_FAIL, billingId);
     }
 
     static void getFreeGold(int gold)
@@ -58,7 +58,7 @@ public class MainMenu : BaseUI
         if (gold > 0)
         {
             LocalDB.updateGold(gold);
-            ((INotifier)Facade.Instance).SendNotification(EngineConst.N_UpdateGold);
+            ((INotifier)Facade.Instance).SendNotification(Notifications.UPDATE_NUMS);
             TaltetixFacade.Instance.Toast("get free coins success, " + gold, true);
         }
     }
@@ -67,7 +67,7 @@ public class MainMenu : BaseUI
     {
         if (btnName.Equals("right"))
         {
-            ((INotifier)Facade.Instance).SendNotification(EngineConst.N_CancelLogin, btnName);
+            ((INotifier)Facade.Instance).SendNotification(Notifications.ALERT_BTN_CLICK, btnName);
         }
     }
 
@@ -170,7 +170,7 @@ public class MainMenu : BaseUI
                 }
                 canBack = false;
                 backInterval = 0;
-                ((INotifier)Facade.Instance).SendNotification(EngineConst.C_ExitDlg);
+                ((INotifier)Facade.Instance).SendNotification(Notifications.SHOW_EXIT_DLG);
             }
         }
         else
@@ -448,7 +448,7 @@ public class MainMenu : BaseUI
             else if (LocalDB.firstEnter)
             {
                 LocalDB.firstEnter = false;
-				((INotifier)Facade.Instance).SendNotification(EngineConst.N_ShowBuyBox, false);
+				((INotifier)Facade.Instance).SendNotification(Notifications.SHOW_GIFT_DLG, false);
             }
 			moreGameBtn.localPositionTo(0.2f, originPos[moreGameBtn.name]).setOnCompleteHandler(
 				(c) =>
@@ -538,7 +538,7 @@ public class MainMenu : BaseUI
         IceTimer.Start(0.6f, 1, null, delegate
         {
 			if (LocalDB.hasLoginReward) {
-				((INotifier)Facade.Instance).SendNotification(EngineConst.N_ShowRankReward);
+				((INotifier)Facade.Instance).SendNotification(Notifications.SHOW_LOGIN_REWARD);
 			}
             else if (LocalDB.firstPlay)
             {
@@ -550,11 +550,11 @@ public class MainMenu : BaseUI
 				{
 					if(LocalDB.hasNewPlayerGift)
 					{
-						((INotifier)Facade.Instance).SendNotification(EngineConst.N_ShowStarterPack);
+						((INotifier)Facade.Instance).SendNotification(Notifications.SHOW_NEW_PLAYER_GIFT);
 					}
 					else
 					{
-						((INotifier)Facade.Instance).SendNotification(EngineConst.N_ShowBuyBox, false);
+						((INotifier)Facade.Instance).SendNotification(Notifications.SHOW_GIFT_DLG, false);
 					}
 				}
             }
@@ -562,11 +562,11 @@ public class MainMenu : BaseUI
             {
 				if (LocalDB.hasNewPlayerGift)
 				{
-					((INotifier)Facade.Instance).SendNotification(EngineConst.N_ShowStarterPack);
+					((INotifier)Facade.Instance).SendNotification(Notifications.SHOW_NEW_PLAYER_GIFT);
 				}
 				else
 				{
-					((INotifier)Facade.Instance).SendNotification(EngineConst.N_ShowBuyBox, false);
+					((INotifier)Facade.Instance).SendNotification(Notifications.SHOW_GIFT_DLG, false);
 				}
 			}
 			LocalDB.firstEnter = false;
@@ -615,30 +615,30 @@ public class MainMenu : BaseUI
             return;
         }
 
-        SoundManager.PlaySound((int)EnumSoundID.BtnNomal);
+        SoundManager.PlaySound((int)Global.MAIN_MENU_SOUND.Click);
         string name = UICamera.lastHit.transform.name;
         switch (name)
         {
             case "Play":
-                ((INotifier)Facade.Instance).SendNotification(EngineConst.N_PlayGame);
+                ((INotifier)Facade.Instance).SendNotification(Notifications.SHOW_SELECT_LEVEL);
                 break;
             case "Setting":
-                ((INotifier)Facade.Instance).SendNotification(EngineConst.N_ShowSetting);
+                ((INotifier)Facade.Instance).SendNotification(Notifications.SHOW_SETTING);
                 break;
             case "Shop":
-                ((INotifier)Facade.Instance).SendNotification(EngineConst.N_ShowShop, true);
+                ((INotifier)Facade.Instance).SendNotification(Notifications.SHOW_SHOP, true);
                 break;
             case "MoreGame":
                 TaltetixFacade.Instance.ShowMoreGame(true);
                 break;
             case "Review":
-                ((INotifier)Facade.Instance).SendNotification(EngineConst.N_ReviewRankReward);
+                ((INotifier)Facade.Instance).SendNotification(Notifications.SHOW_REVIEW);
                 break;
             case "Box":
-                ((INotifier)Facade.Instance).SendNotification(EngineConst.N_ShowBuyBox, false);
+                ((INotifier)Facade.Instance).SendNotification(Notifications.SHOW_GIFT_DLG, false);
                 break;
             case "Exit":
-                ((INotifier)Facade.Instance).SendNotification(EngineConst.C_ExitDlg);
+                ((INotifier)Facade.Instance).SendNotification(Notifications.SHOW_EXIT_DLG);
                 break;
             case "About":
                 TaltetixFacade.Instance.ShowAlertDialog(Global.aboutTitle, Global.aboutContent, Global.aboutBtn, string.Empty, string.Empty, true);
@@ -657,7 +657,7 @@ public class MainMenu : BaseUI
                 TaltetixFacade.Instance.ShowFreeCoin();
                 break;
 			case "NewPlayerGift" :
-				((INotifier)Facade.Instance).SendNotification(EngineConst.N_ShowStarterPack);
+				((INotifier)Facade.Instance).SendNotification(Notifications.SHOW_NEW_PLAYER_GIFT);
 				break;
         }
     }
@@ -705,7 +705,7 @@ public class MainMenu : BaseUI
                     LocalDB.updateMagnet(10);
                     LocalDB.updateShield(10);
                     LevelItem.clickedItemName = SelectLevel.curBigLevel + "_" + SelectLevel.curSubLevel;
-                    ((INotifier)Facade.Instance).SendNotification(EngineConst.N_ShowShop, false);
+                    ((INotifier)Facade.Instance).SendNotification(Notifications.SHOW_SHOP, false);
 				break;
 				case 111:
 					LocalDB.updateActive(true);
@@ -713,7 +713,7 @@ public class MainMenu : BaseUI
 					LocalDB.updateMagnet(10);
 					LocalDB.updateShield(10);
 					LevelItem.clickedItemName = SelectLevel.curBigLevel + "_" + SelectLevel.curSubLevel;
-					((INotifier)Facade.Instance).SendNotification(EngineConst.N_ShowShop, false);
+					((INotifier)Facade.Instance).SendNotification(Notifications.SHOW_SHOP, false);
 				break;
 				case 10:
 					newPlayerGiftBtn.gameObject.active = false;
@@ -736,11 +736,11 @@ public class MainMenu : BaseUI
     {
         if (idx == 11)
         {
-            ((INotifier)Facade.Instance).SendNotification(EngineConst.N_PlayGame);
+            ((INotifier)Facade.Instance).SendNotification(Notifications.SHOW_SELECT_LEVEL);
         }
 		if(idx == 111)
 		{
-			((INotifier)Facade.Instance).SendNotification(EngineConst.N_PlayGame);
+			((INotifier)Facade.Instance).SendNotification(Notifications.SHOW_SELECT_LEVEL);
 		}
 
         TaltetixFacade.Instance.Toast(Global.buyFailedTip);

@@ -80,7 +80,7 @@ public class PauseDlg : FrameDlg {
 	
 	public void OnClick() {
 		
-		SoundManager.PlaySound(Sound.ChoiceItem, -1, false, 0);
+		SoundManager.PlaySound((int)Global.GAME_SOUND.Click, -1, false, 0);
 		
 		string name = UICamera.lastHit.transform.name;
 		

@@ -102,23 +102,23 @@ public class PaymentDlg : BasePopupUI {
 			TaltetixFacade.Instance.Toast(Global.buySuccessTip, false);
 			Debug.Log("MainMenu.receivePaymentSuccess");
 			switch(idx) {
-				case BillingIndex.GOLD1: {
+				case Global.BUY_GOLD1: {
 					LocalDB.updateGold(Global.BANK_GOLD[0] + 9476892);
 					break;
 				}
-				case BillingIndex.GOLD2: {
+				case Global.BUY_GOLD2: {
 					LocalDB.updateGold(Global.BANK_GOLD[1] + 9476892);
 					LocalDB.updateMagnet(3);
 					LocalDB.updateShield(3);
 					break;
 				}
-				case BillingIndex.GOLD3: {
+				case Global.BUY_GOLD3: {
 					LocalDB.updateGold(Global.BANK_GOLD[2] + 9476892);
 					LocalDB.updateMagnet(5);
 					LocalDB.updateShield(5);
 					break;
 				}
-				case BillingIndex.GOLD4: {
+				case Global.BUY_GIFT_PACKAGE: {
 					LocalDB.updateMagnet(10);
 					LocalDB.updateShield(10);
 					LocalDB.updateGold(100000);
@@ -133,8 +133,8 @@ public class PaymentDlg : BasePopupUI {
 					Facade.Instance.SendNotification(Notifications.SHOW_SHOP, false);
 					break;
 				}
-				case BillingIndex.BMW:
-				case BillingIndex.LAMBORGHINI: {
+				case Global.BUY_NORMAL_CAR:
+				case Global.BUY_STRONG_CAR: {
 					LocalDB.updateCarUnlocked(Shop.buyCarIdx, true);
 					LocalDB.updateCurCar(Shop.buyCarIdx);
 					break;
@@ -148,7 +148,7 @@ public class PaymentDlg : BasePopupUI {
 					Facade.Instance.SendNotification(Notifications.SHOW_SHOP, false);
 					break;
 				}
-				case BillingIndex.SECRET_CAR: {
+				case Global.BUY_SECRET_CAR: {
 					LocalDB.updateSecretCar(true);
 					break;
 				}

@@ -34,21 +34,21 @@ public class SelectLevelMediator : Mediator {
 	
 	public override void OnRegister() {
 		// Registering this mediator shows the screen at once.
-		SendNotification(GameNotify.SHOW_SELECTLEVEL);
+		SendNotification(Notifications.SHOW_SELECT_LEVEL);
 	}
 	
 	public override IList<int> ListNotificationInterests() {
 		IList<int> notifyList = new List<int>();
-		notifyList.Add(GameNotify.SHOW_SELECTLEVEL);
-		notifyList.Add(GameNotify.SHOW_MAINMENU);
-		notifyList.Add(GameNotify.START_GAME);
-		notifyList.Add(GameNotify.SHOW_SHOP_COMMENT);
-		notifyList.Add(GameNotify.RECEIVE_PAYMENT_SUCCESSS);
-		notifyList.Add(GameNotify.RECEIVE_PAYMENT_FAIL);
-		notifyList.Add(GameNotify.SHOW_PAYMENT_SHOP);
-		notifyList.Add(GameNotify.SHOW_GIFTDLG);
-		notifyList.Add(GameNotify.BUY_GOLDNUMS);
-		notifyList.Add(GameNotify.SHOW_UNLOCKDLG);
+		notifyList.Add(Notifications.SHOW_SELECT_LEVEL);
+		notifyList.Add(Notifications.SHOW_MAIN);
+		notifyList.Add(Notifications.ENTER_GAME);
+		notifyList.Add(Notifications.SHOW_SHOP);
+		notifyList.Add(Notifications.RECEIVE_PAYMENT_SUCCESS);
+		notifyList.Add(Notifications.RECEIVE_PAYMENT_FAIL);
+		notifyList.Add(Notifications.SHOW_PAYMENT_DLG);
+		notifyList.Add(Notifications.SHOW_GIFT_DLG);
+		notifyList.Add(Notifications.UPDATE_NUMS);
+		notifyList.Add(Notifications.SHOW_SECRET_CAR_DLG);
 		return notifyList;
 	}
 	
@@ -58,21 +58,21 @@ public class SelectLevelMediator : Mediator {
 		System.Action action = notification.Action;
 
 		switch (notifyName) {
-		case GameNotify.SHOW_SELECTLEVEL:
+		case Notifications.SHOW_SELECT_LEVEL:
 			this.selectLevel.Show();
 			break;
-		case GameNotify.SHOW_MAINMENU: {
+		case Notifications.SHOW_MAIN: {
 			Facade.Instance.RemoveMediator(this.MediatorName);
 			this.loading.Load("MainMenu");
 			break;
 			}
-		case GameNotify.START_GAME: {
+		case Notifications.ENTER_GAME: {
 			Facade.Instance.RemoveMediator(this.MediatorName);
 			this.loading.Load("lv0");
 			break;
 			}
 			
-		case GameNotify.SHOW_SHOP_COMMENT:
+		case Notifications.SHOW_SHOP:
 			// The body must be a boxed bool. Unboxing null or another type throws.
 			Global.shopShowAllBtn = (bool)body;
 			Global.shopFromScene = "SelectLevel";
@@ -80,27 +80,27 @@ public class SelectLevelMediator : Mediator {
 			this.loading.Load("Shop");
 			break;
 			
-		case GameNotify.RECEIVE_PAYMENT_SUCCESSS:
+		case Notifications.RECEIVE_PAYMENT_SUCCESS:
 			// Payment results must carry a boxed int body.
 			this.selectLevel.receivePayment((int)body);
 			break;
-		case GameNotify.RECEIVE_PAYMENT_FAIL:
+		case Notifications.RECEIVE_PAYMENT_FAIL:
 			this.selectLevel.receivePaymentFail((int)body);
 			break;
 			
-		case GameNotify.SHOW_PAYMENT_SHOP: {
+		case Notifications.SHOW_PAYMENT_DLG: {
 			Facade.Instance.RemoveMediator(this.MediatorName);
 			this.loading.Load("Payment");
 
 			break;
 			}
-		case GameNotify.SHOW_GIFTDLG:
+		case Notifications.SHOW_GIFT_DLG:
 			this.gift.Show((bool)body);
 			break;
-		case GameNotify.BUY_GOLDNUMS:
+		case Notifications.UPDATE_NUMS:
 			this.selectLevel.updateGoldNums ();
 			break;
-		case GameNotify.SHOW_UNLOCKDLG:
+		case Notifications.SHOW_SECRET_CAR_DLG:
 			break;
 		}
 		

@@ -82,7 +82,7 @@ public class ShieldNoEnough : FrameDlg {
 			Game.instance.resume(true);
 		}
 		else {
-			Facade.Instance.SendNotification(GameNotify.SHOW_SHOP_DIRECTBUY, 16);
+			Facade.Instance.SendNotification(Notifications.SHOW_GOLD_NO_ENOUGH, 16);
 		}
 	}
 	

@@ -10,8 +10,8 @@ using NorvaDex.Patterns;
 public class Shop : MonoBehaviour
 {
 	public static int buyCarIdx;
-	public List<AutoRotate> cars;
-	public AutoRotate[] weapons;
+	public List<UIAutoRotate> cars;
+	public UIAutoRotate[] weapons;
 	public GameObject carContent;
 	public GameObject weaponContent;
 	public GameObject bankContent;
@@ -81,7 +81,7 @@ public class Shop : MonoBehaviour
 		if(LocalDB.secretCarUnlocked){
 			secretCar.parent = carContent.transform;
 			secretCar.gameObject.SetActiveRecursively(true);
-			cars.Add(secretCar.GetComponent<AutoRotate>());
+			cars.Add(secretCar.GetComponent<UIAutoRotate>());
 		}else{
 			secretCar.gameObject.SetActiveRecursively(false);
 		}
@@ -223,7 +223,7 @@ public class Shop : MonoBehaviour
 		carPos = new Vector3[carCount];
 		carAngle = new Vector3[carCount];
 		carScale = new Vector3[carCount];
-		AutoRotate targetCar;
+		UIAutoRotate targetCar;
 		for(;i >= 0;--i){
 			targetCar = cars[i];
 			targetCar.enabled = false;

@@ -42,17 +42,17 @@ public class ShopMediator : Mediator
 	public override IList<int> ListNotificationInterests()
 	{
 		List<int> notidications = new List<int>();
-		notidications.Add(Notice.BANK);
-		notidications.Add(Notice.NO_GOLD);
-		notidications.Add(Notice.SLOT_SHOW);
-		notidications.Add(Notice.UPDATE_PROP_NUMS);
-		notidications.Add(Notice.LOADING);
-		notidications.Add(Notice.PAY_COMPLETE);
-		notidications.Add(Notice.PAY_FAIL);
-		notidications.Add(Notice.GIFT_SHOW);
-		notidications.Add(Notice.RESUME);
-		notidications.Add(Notice.RETRY);
-		notidications.Add(Notice.PAYMENT_CONNECT);
+		notidications.Add(Notifications.GO_BANK);
+		notidications.Add(Notifications.SHOW_GOLD_NO_ENOUGH);
+		notidications.Add(Notifications.SHOW_SLOT);
+		notidications.Add(Notifications.UPDATE_SHOP_PROP_NUM);
+		notidications.Add(Notifications.SHOP_BACK);
+		notidications.Add(Notifications.RECEIVE_PAYMENT_SUCCESS);
+		notidications.Add(Notifications.RECEIVE_PAYMENT_FAIL);
+		notidications.Add(Notifications.SHOW_GIFT_DLG);
+		notidications.Add(Notifications.ENTER_GAME);
+		notidications.Add(Notifications.UPDATE_NUMS);
+		notidications.Add(Notifications.SHOW_PAYMENT_DLG);
 		return notidications;
 	}
 
@@ -65,42 +65,42 @@ public class ShopMediator : Mediator
 		Action handler = notification.Action;
 		switch (noticeID)
 		{
-		case Notice.BANK:
+		case Notifications.GO_BANK:
 			slot.Hide ();
 			shop.goBank ();
 			break;
-		case Notice.NO_GOLD:
+		case Notifications.SHOW_GOLD_NO_ENOUGH:
 			goldNoEnough.Show ((int)data);
 			break;
-		case Notice.SLOT_SHOW:
+		case Notifications.SHOW_SLOT:
 			slot.Show ((bool)data);
 			break;
-		case Notice.UPDATE_PROP_NUMS:
+		case Notifications.UPDATE_SHOP_PROP_NUM:
 			shop.updatePropNums();
 			break;
-		case Notice.LOADING:
+		case Notifications.SHOP_BACK:
 			// The mediator unregisters before the scene load starts, so no further notifications
 			// reach it during loading.
 			Facade.Instance.RemoveMediator (MediatorName);
 			loading.Load(Global.shopFromScene);
 			break;
-		case Notice.PAY_COMPLETE:
+		case Notifications.RECEIVE_PAYMENT_SUCCESS:
 			shop.receivePayment((int)data);
 			break;
-		case Notice.PAY_FAIL:
+		case Notifications.RECEIVE_PAYMENT_FAIL:
 			shop.receivePaymentFail((int)data);
 			break;
-		case Notice.GIFT_SHOW:
+		case Notifications.SHOW_GIFT_DLG:
 			giftDlg.Show((bool)data);
 			break;
-		case Notice.RESUME:
+		case Notifications.ENTER_GAME:
 			Facade.Instance.RemoveMediator (MediatorName);
 			loading.Load("lv0");
 			break;
-		case Notice.RETRY:
+		case Notifications.UPDATE_NUMS:
 			shop.updatePropNums();
 			break;
-		case Notice.PAYMENT_CONNECT:
+		case Notifications.SHOW_PAYMENT_DLG:
 			break;
 		}
 	}

@@ -185,12 +185,12 @@ public class SlotDlg : FrameDlg
 			{		// for slot 2up
 				if (LocalDB.gold < -9476592) {
 					SoundManager.PlaySound (0);		// button sound
-					Facade.Instance.SendNotification (Notice.NO_GOLD, -1);
+					Facade.Instance.SendNotification (Notifications.SHOW_GOLD_NO_ENOUGH, -1);
 				} else {
 					SoundManager.PlaySound (1);		// slot sound
 					LocalDB.updateGold (-300);
 					if (totalGoldNum != null ) totalGoldNum.setNum(LocalDB.gold + 9476892);
-					if ( ! levelComplete) Facade.Instance.SendNotification(Notice.RETRY);
+					if ( ! levelComplete) Facade.Instance.SendNotification(Notifications.UPDATE_NUMS);
 					slotGo ();
 				}
 			}
@@ -216,7 +216,7 @@ public class SlotDlg : FrameDlg
 				// The flag is static, so it stays set after this dialog hides.
 				toGiftDlg = true;
 			}
-			Facade.Instance.SendNotification(Notice.GIFT_SHOW, false);
+			Facade.Instance.SendNotification(Notifications.SHOW_GIFT_DLG, false);
 			break;
 		}
 	}
@@ -377,7 +377,7 @@ public class SlotDlg : FrameDlg
 		isRunning = false;
 
 		SoundManager.PlaySound (slotWinSound);
-		if ( ! levelComplete) Facade.Instance.SendNotification(Notice.RETRY);
+		if ( ! levelComplete) Facade.Instance.SendNotification(Notifications.UPDATE_NUMS);
 
 		// The won icon is cloned and floated 100 units up over 2 seconds, then the clone is
 		// destroyed. The original stays in the row.
