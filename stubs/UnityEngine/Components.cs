@@ -9,16 +9,8 @@ namespace UnityEngine
     {
         public float depth { get; set; }
 
-        /// <summary>The first camera of the scene; where none is there, a blank "Main Camera".</summary>
-        public static Camera main
-        {
-            get
-            {
-                foreach (GameObject r in Engine.Roots)
-                    foreach (Camera c in r.GetComponentsInChildrenOf<Camera>()) return c;
-                return Engine.FindPath("/Main Camera").GetComponent<Camera>();
-            }
-        }
+        /// <summary>The camera tagged MainCamera: the scene's root object "Main Camera", blank where the scene is not written.</summary>
+        public static Camera main { get { return Engine.FindPath("/Main Camera").GetComponent<Camera>(); } }
 
         public static Camera mainCamera { get { return main; } }
 
@@ -31,16 +23,6 @@ namespace UnityEngine
         public Vector3 ScreenToWorldPoint(Vector3 position)
         {
             return transform.TransformPoint(new Vector3(position.x - Screen.width / 2f, position.y - Screen.height / 2f, position.z));
-        }
-    }
-
-    static class Children
-    {
-        internal static IEnumerable<T> GetComponentsInChildrenOf<T>(this GameObject go) where T : Component
-        {
-            foreach (Transform t in go.transform.Descendants(false))
-                foreach (Component c in t.gameObject.components)
-                    if (c is T && !c.destroyed) yield return (T)c;
         }
     }
 

@@ -29,7 +29,7 @@ namespace UnityEngine
         public static void Reset()
         {
             foreach (GameObject go in roots.ToArray()) DestroyNow(go);
-            roots.Clear(); behaviours.Clear(); toDestroy.Clear(); prefabs.Clear(); pendingLoads.Clear();
+            roots.Clear(); behaviours.Clear(); logged.Clear(); toDestroy.Clear(); prefabs.Clear(); pendingLoads.Clear();
             quit = false; frameCount = 0;
             Time.Reset();
             Input.Clear();
@@ -134,8 +134,19 @@ namespace UnityEngine
             }
             catch (TargetInvocationException e)
             {
-                Debug.LogException(e.InnerException);
+                // Logged once for each place and message, as a collapsed console shows it.
+                string key = e.InnerException.GetType().Name + ": " + e.InnerException.Message + " in " + b.GetType().Name + "." + name;
+                if (logged.Add(key)) Debug.LogError(key + " (" + Where(e.InnerException) + ")");
             }
+        }
+
+        static readonly HashSet<string> logged = new HashSet<string>();
+
+        static string Where(Exception e)
+        {
+            string line = (e.StackTrace ?? "").Split('\n').FirstOrDefault(l => l.Contains(".cs:line")) ?? "";
+            int at = line.IndexOf(" in ");
+            return at >= 0 ? System.IO.Path.GetFileName(line.Substring(at + 4).Trim()) : line.Trim();
         }
 
         static MethodInfo Message(Type type, string name)
@@ -238,7 +249,7 @@ namespace UnityEngine
         static int filling;
 
         /// <summary>Null public fields of a component or GameObject type get blank children named after the
-        /// field; null arrays of those get empty arrays.</summary>
+        /// field; null arrays and lists of those get empty ones.</summary>
         internal static void FillPlaceholders(Component c)
         {
             if (filling > 3) return;
@@ -249,8 +260,9 @@ namespace UnityEngine
                 {
                     if (f.GetValue(c) != null) continue;
                     Type t = f.FieldType;
-                    if (t.IsArray && (typeof(Component).IsAssignableFrom(t.GetElementType()) || t.GetElementType() == typeof(GameObject)))
-                        f.SetValue(c, Array.CreateInstance(t.GetElementType(), 0));
+                    Type e = t.IsArray ? t.GetElementType() : t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>) ? t.GetGenericArguments()[0] : null;
+                    if (e != null && (typeof(Component).IsAssignableFrom(e) || e == typeof(GameObject)))
+                        f.SetValue(c, t.IsArray ? Array.CreateInstance(e, 0) : Activator.CreateInstance(t));
                     else if (t == typeof(GameObject))
                         f.SetValue(c, Blank(f.Name, c.transform));
                     else if (typeof(Component).IsAssignableFrom(t) && !t.IsAbstract)
@@ -305,7 +317,7 @@ namespace UnityEngine
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     if (!f.IsPublic && t.Assembly != typeof(Engine).Assembly) continue;
-                    if (f.IsNotSerialized || f.DeclaringType == typeof(MonoBehaviour)) continue;
+                    if (f.IsDefined(typeof(NonSerializedAttribute)) || f.DeclaringType == typeof(MonoBehaviour)) continue;
                     f.SetValue(dst, Remap(f.GetValue(src), map));
                 }
             }

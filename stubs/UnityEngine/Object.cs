@@ -100,6 +100,12 @@ namespace UnityEngine
             return null;
         }
 
+        /// <summary>The components there are of that type (none is added on a placeholder).</summary>
+        public T[] GetComponents<T>() where T : Component
+        {
+            return components.Where(c => c is T && !c.destroyed).Cast<T>().ToArray();
+        }
+
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 
         public Component AddComponent(Type type)
