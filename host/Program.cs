@@ -15,26 +15,30 @@ public static class Program
         Application.LoadLevel(args.Length > 0 ? args[0] : "Splash");
         Engine.Step();
         string line;
-        while (!Engine.quit && (line = Console.ReadLine()) != null)
+        while (!Engine.quit && (line = Console.ReadLine()) != null && Do(line)) { }
+    }
+
+    /// <summary>Runs one command line; false for quit.</summary>
+    public static bool Do(string line)
+    {
+        string[] cmd = line.Trim().Split(new[] { ' ' }, 2);
+        string arg = cmd.Length > 1 ? cmd[1].Trim() : "";
+        switch (cmd[0])
         {
-            string[] cmd = line.Trim().Split(new[] { ' ' }, 2);
-            string arg = cmd.Length > 1 ? cmd[1].Trim() : "";
-            switch (cmd[0])
-            {
-                case "": break;
-                case "click": Send(arg, "OnClick"); break;
-                case "press": Send(arg, "OnPressDown"); break;
-                case "release": Send(arg, "OnPressUp"); break;
-                case "key":
-                    Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), arg));
-                    Engine.Step();
-                    break;
-                case "wait": Engine.Run(float.Parse(arg, CultureInfo.InvariantCulture)); break;
-                case "show": Show(); break;
-                case "quit": return;
-                default: Console.WriteLine("? commands: click NAME, press NAME, release NAME, key NAME, wait SECONDS, show, quit"); break;
-            }
+            case "": break;
+            case "click": Send(arg, "OnClick"); break;
+            case "press": Send(arg, "OnPressDown"); break;
+            case "release": Send(arg, "OnPressUp"); break;
+            case "key":
+                Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), arg));
+                Engine.Step();
+                break;
+            case "wait": Engine.Run(float.Parse(arg, CultureInfo.InvariantCulture)); break;
+            case "show": Show(); break;
+            case "quit": return false;
+            default: Console.WriteLine("? commands: click NAME, press NAME, release NAME, key NAME, wait SECONDS, show, quit"); break;
         }
+        return true;
     }
 
     /// <summary>As NGUI does for a touch on a button: the hit object becomes UICamera.lastHit and the
@@ -57,7 +61,7 @@ public static class Program
     }
 
     /// <summary>The active object of that name, popups first.</summary>
-    static Transform Find(string path)
+    public static Transform Find(string path)
     {
         string[] parts = path.Split(new[] { '/' }, 2);
         Transform found = Engine.Roots.OrderBy(r => r.name == "Popup" ? 0 : 1)

@@ -2,6 +2,7 @@
 // the game behaviours each scene holds. What else a scene holds is not written: the engine stand-in makes it
 // blank where the game looks it up.
 using System;
+using System.Linq;
 using NorvaDex.Utils;
 using UnityEngine;
 
@@ -14,7 +15,14 @@ public static class ScenesList
         Scene("SplashYiDongJiDi", () => Root("SplashYiDongJiDi", typeof(SplashYiDongJiDi), typeof(AsyncLoader)));
         Scene("MainMenu", () => Root("MainMenu", typeof(MainMenu)));
         Scene("SelectLevel", () => Root("SelectLevel", typeof(SelectLevel)));
-        Scene("Shop", () => Root("Shop", typeof(Shop)));
+        Scene("Shop", () =>
+        {
+            // The carousels the scene fills in its inspector: the five cars (the secret car is added
+            // when unlocked) and the weapons with a slot on either side.
+            Shop shop = (Shop)Root("Shop", typeof(Shop))[0];
+            shop.cars = Slots<UIAutoRotate>(shop.carContent.transform, "Car", Global.TOTAL_CAR - 1).ToList();
+            shop.weapons = Slots<UIAutoRotate>(shop.weaponContent.transform, "Weapon", Global.TOTAL_WEAPON + 2);
+        });
         Scene("lv0", () =>
         {
             Root("UIRoot/Camera/Anchor/GameUI", typeof(GameUI));
@@ -33,9 +41,14 @@ public static class ScenesList
         });
     }
 
-    static void Root(string path, params Type[] behaviours)
+    static Component[] Root(string path, params Type[] behaviours)
     {
         GameObject go = Engine.SceneObject(path);
-        foreach (Type t in behaviours) go.AddComponent(t);
+        return behaviours.Select(t => go.AddComponent(t)).ToArray();
+    }
+
+    static T[] Slots<T>(Transform parent, string name, int count) where T : Component
+    {
+        return Enumerable.Range(0, count).Select(i => parent.Find(name + i).GetComponent<T>()).ToArray();
     }
 }

@@ -527,7 +527,7 @@ public class Boss : MonoBehaviour
                     {
                         curBall2 = ball;
                         curBall2.canMove = false;
-                        curBall1MovingX = false;
+                        curBall2MovingX = false;
                         ball2StayAtBoss = true;
                         curBall2.transform.position = ballPosTrans.position;
                     }

@@ -725,9 +725,9 @@ public class Game : MonoBehaviour
             {
                 camUped = true;
             }
-            // Revive costs 5000 gold times the next revive count (second revive needs 10000); with
-            // too little gold it goes to billing instead of the revive dialog.
-            if (LocalDB.gold < (ReviveDlg.reviveCount + 1) * 5000)
+            // Revive costs 5000 real gold times the next revive count (second revive needs 10000);
+            // with too little gold it goes to billing instead of the revive dialog.
+            if (LocalDB.gold - LocalDB.SALT < (ReviveDlg.reviveCount + 1) * 5000)
             {
                 if (TaltetixFacade.Instance.IsBillingSupported())
                 {

@@ -142,10 +142,9 @@ public class Item : MonoBehaviour {
 					case ITEM_TYPE.TNT_BOX:
 						item1.hited = true;
 						item1.crashTime = 0;
-						// This checks this item's partsDir, not the hit box's, so a box struck by
-						// another block may break only when this item has no parts yet; hitCar
-						// false sends the parts toward -z.
-						if(null == partsDir)item1.initPartsDir(false);
+						// A hit box with no parts direction yet gets one; hitCar false sends the parts
+						// toward -z.
+						if(null == item1.partsDir)item1.initPartsDir(false);
 						break;
 					default:
 						break;

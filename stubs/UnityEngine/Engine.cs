@@ -246,10 +246,16 @@ namespace UnityEngine
             return type;
         }
 
+        static object Blank(string name, Transform parent, Type type)
+        {
+            GameObject go = Blank(name, parent);
+            return type == typeof(GameObject) ? (object)go : go.GetComponent(type);
+        }
+
         static int filling;
 
-        /// <summary>Null public fields of a component or GameObject type get blank children named after the
-        /// field; null arrays and lists of those get empty ones.</summary>
+        /// <summary>Null public fields of a component or GameObject type (and null slots of arrays of them) get
+        /// blank children named after the field; null arrays and lists of those get empty ones.</summary>
         internal static void FillPlaceholders(Component c)
         {
             if (filling > 3) return;
@@ -258,15 +264,18 @@ namespace UnityEngine
             {
                 foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
                 {
-                    if (f.GetValue(c) != null) continue;
+                    if (f.IsDefined(typeof(HideInInspector))) continue;
                     Type t = f.FieldType;
+                    Array slots = f.GetValue(c) as Array;
+                    if (slots != null && t.IsArray && (typeof(Component).IsAssignableFrom(t.GetElementType()) || t.GetElementType() == typeof(GameObject)))
+                        for (int i = 0; i < slots.Length; i++)
+                            if (slots.GetValue(i) == null) slots.SetValue(Blank(f.Name + i, c.transform, t.GetElementType()), i);
+                    if (f.GetValue(c) != null) continue;
                     Type e = t.IsArray ? t.GetElementType() : t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>) ? t.GetGenericArguments()[0] : null;
                     if (e != null && (typeof(Component).IsAssignableFrom(e) || e == typeof(GameObject)))
                         f.SetValue(c, t.IsArray ? Array.CreateInstance(e, 0) : Activator.CreateInstance(t));
-                    else if (t == typeof(GameObject))
-                        f.SetValue(c, Blank(f.Name, c.transform));
-                    else if (typeof(Component).IsAssignableFrom(t) && !t.IsAbstract)
-                        f.SetValue(c, Blank(f.Name, c.transform).GetComponent(t));
+                    else if (t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t) && !t.IsAbstract)
+                        f.SetValue(c, Blank(f.Name, c.transform, t));
                 }
             }
             finally { filling--; }

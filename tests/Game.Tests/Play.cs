@@ -1,0 +1,64 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Starts a scene as the host does, from a fresh engine, fresh game statics and a PlayerPrefs file of
+/// the test's own, and drives it with the host's commands.
+/// </summary>
+public static class Play
+{
+    static Dictionary<FieldInfo, object> initial;
+
+    public static void Start(string scene, Action save = null)
+    {
+        Fresh();
+        string file = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid() + ".json");
+        Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", file);
+        Engine.Reset();
+        if (save != null) save();
+        ScenesList.Register();
+        Application.LoadLevel(scene);
+        Engine.Step();
+    }
+
+    public static void Do(params string[] commands)
+    {
+        foreach (string c in commands) Program.Do(c);
+    }
+
+    /// <summary>The active object at that path, as the host's click finds it.</summary>
+    public static GameObject Active(string path)
+    {
+        Transform t = Program.Find(path);
+        return t != null && t.gameObject.activeInHierarchy ? t.gameObject : null;
+    }
+
+    public static TaltetixFacade Sdk { get { return TaltetixFacade.Instance; } }
+
+    /// <summary>Puts the game's and the SDK's statics back to what they were before any test ran.</summary>
+    static void Fresh()
+    {
+        IEnumerable<FieldInfo> fields = typeof(Global).Assembly.GetTypes()
+            .Concat(typeof(TaltetixFacade).Assembly.GetTypes().Where(t => t.Namespace == null))
+            .Where(t => !t.IsGenericTypeDefinition)
+            .SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+            .Where(f => !f.IsInitOnly && !f.IsLiteral);
+        if (initial == null) initial = fields.ToDictionary(f => f, f => Copy(f.GetValue(null)));
+        foreach (var pair in initial) pair.Key.SetValue(null, Copy(pair.Value));
+    }
+
+    static object Copy(object v)
+    {
+        if (v is Array) return ((Array)v).Clone();
+        if (v != null && v.GetType().IsGenericType && v is System.Collections.ICollection)
+            return Activator.CreateInstance(v.GetType(), v);
+        return v;
+    }
+}
