@@ -10,9 +10,9 @@ public static class ScenesList
 {
     public static void Register()
     {
-        Scene("Splash", () => Root("Splash", typeof(Splash), typeof(AsyncLoader), typeof(InitTaltetix)));
-        Scene("SplashTV", () => Root("SplashTV", typeof(SplashTV), typeof(AsyncLoader)));
-        Scene("SplashYiDongJiDi", () => Root("SplashYiDongJiDi", typeof(SplashYiDongJiDi), typeof(AsyncLoader)));
+        Engine.AddScene("Splash", () => Root("Splash", typeof(Splash), typeof(AsyncLoader), typeof(InitTaltetix)));
+        Engine.AddScene("SplashTV", () => Root("SplashTV", typeof(SplashTV), typeof(AsyncLoader)));
+        Engine.AddScene("SplashYiDongJiDi", () => Root("SplashYiDongJiDi", typeof(SplashYiDongJiDi), typeof(AsyncLoader)));
         Scene("MainMenu", () => Root("MainMenu", typeof(MainMenu)));
         Scene("SelectLevel", () => Root("SelectLevel", typeof(SelectLevel)));
         Scene("Shop", () =>
@@ -31,13 +31,14 @@ public static class ScenesList
         Scene("Payment", () => Root("Payment/Camera/Anchor/Payment", typeof(PaymentDlg)));
     }
 
-    /// <summary>Every scene also holds the sound root.</summary>
+    /// <summary>Every scene that plays sound also holds the sound root. It comes after the scene's own
+    /// roots, whose Awake loads the save, so that it applies the saved volumes.</summary>
     static void Scene(string name, Action build)
     {
         Engine.AddScene(name, () =>
         {
-            Root("SoundManager", typeof(SoundManager));
             build();
+            Root("SoundManager", typeof(SoundManager));
         });
     }
 

@@ -16,11 +16,12 @@ public static class Play
 {
     static Dictionary<FieldInfo, object> initial;
 
-    public static void Start(string scene, Action save = null)
+    /// <summary>With keepSave the game starts again on the save file it wrote before.</summary>
+    public static void Start(string scene, Action save = null, bool keepSave = false)
     {
         Fresh();
-        string file = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid() + ".json");
-        Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", file);
+        if (!keepSave)
+            Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid() + ".json"));
         Engine.Reset();
         if (save != null) save();
         ScenesList.Register();
@@ -33,11 +34,27 @@ public static class Play
         foreach (string c in commands) Program.Do(c);
     }
 
-    /// <summary>The active object at that path, as the host's click finds it.</summary>
+    /// <summary>The active object whose path ends with the given one, such as "Popup/Setting"; null if none.</summary>
     public static GameObject Active(string path)
     {
-        Transform t = Program.Find(path);
-        return t != null && t.gameObject.activeInHierarchy ? t.gameObject : null;
+        foreach (GameObject root in Engine.Roots)
+        {
+            GameObject found = Active(root.transform, root.name, path);
+            if (found != null) return found;
+        }
+        return null;
+    }
+
+    static GameObject Active(Transform t, string at, string path)
+    {
+        if (!t.gameObject.activeSelf) return null;
+        if (at == path || at.EndsWith("/" + path)) return t.gameObject;
+        for (int i = 0; i < t.childCount; i++)
+        {
+            GameObject found = Active(t.GetChild(i), at + "/" + t.GetChild(i).name, path);
+            if (found != null) return found;
+        }
+        return null;
     }
 
     public static TaltetixFacade Sdk { get { return TaltetixFacade.Instance; } }
