@@ -22,11 +22,13 @@ public static class ScenesList
             Shop shop = (Shop)Root("Shop", typeof(Shop))[0];
             shop.cars = Slots<UIAutoRotate>(shop.carContent.transform, "Car", Global.TOTAL_CAR - 1).ToList();
             shop.weapons = Slots<UIAutoRotate>(shop.weaponContent.transform, "Weapon", Global.TOTAL_WEAPON + 2);
+            SlotMachine();
         });
         Scene("lv0", () =>
         {
             Root("UIRoot/Camera/Anchor/GameUI", typeof(GameUI));
             Root("Game", typeof(Game));
+            SlotMachine();
         });
         Scene("Payment", () => Root("Payment/Camera/Anchor/Payment", typeof(PaymentDlg)));
     }
@@ -40,6 +42,18 @@ public static class ScenesList
             build();
             Root("SoundManager", typeof(SoundManager));
         });
+    }
+
+    /// <summary>The slot machine popup as its inspector sets it up: a reward icon of each kind with its
+    /// chance in percent, and five stops for the marker.</summary>
+    static void SlotMachine()
+    {
+        SlotDlg slot = (SlotDlg)Root("Popup/Camera/Anchor/Popup/SlotDlg", typeof(SlotDlg))[0];
+        Transform items = slot.transform.Find("Content/Items");
+        slot.itemReward = (SlotDlg.ITEM_TYPE[])Enum.GetValues(typeof(SlotDlg.ITEM_TYPE));
+        slot.itemProb = new[] { 10, 20, 10, 20, 5, 10, 25, 40 };
+        slot.itemList = Slots<Transform>(items, "Item", slot.itemReward.Length).Select(t => t.gameObject).ToArray();
+        slot.initPosItem = Slots<Transform>(items, "Pos", 5);
     }
 
     static Component[] Root(string path, params Type[] behaviours)

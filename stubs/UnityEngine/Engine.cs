@@ -25,13 +25,14 @@ namespace UnityEngine
         public static bool quit;
         public static int frameCount;
 
-        /// <summary>Starts from an empty world: no objects, time 0, PlayerPrefs read again from their file.</summary>
+        /// <summary>Starts from an empty world: no objects, time 0, Random seeded alike, PlayerPrefs read again from their file.</summary>
         public static void Reset()
         {
             foreach (GameObject go in roots.ToArray()) DestroyNow(go);
             roots.Clear(); behaviours.Clear(); logged.Clear(); toDestroy.Clear(); prefabs.Clear(); pendingLoads.Clear();
             quit = false; frameCount = 0;
             Time.Reset();
+            Random.seed = 0;
             Input.Clear();
             PlayerPrefs.Unload();
             Application.loadedLevelName = null;
