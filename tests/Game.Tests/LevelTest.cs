@@ -41,7 +41,7 @@ public class LevelTest
     [Fact]
     public void TaskDialogThenCountdownThenTheCarDrivesToTheEnd()
     {
-        Level("0_0");
+        Level("0_0", save: () => PlayerPrefs.SetInt(".subLevel.", 0));
         Assert.NotNull(Play.Active("Popup/TaskDlg"));
         Assert.Equal("18", Play.Active("TaskDlg/Content/Detail/Detail1/Num").GetComponent<UILabel>().text);
         Play.Do("wait 5");
@@ -57,6 +57,23 @@ public class LevelTest
         Assert.Equal(400, LocalDB.gold - LocalDB.SALT);
         Assert.Equal(2, PlayerPrefs.GetInt(".star.00", 0));
         Assert.Equal(LocalDB.SALT + 2, LocalDB.totalStar);
+        Assert.Equal(1, LocalDB.maxSubLevel);
+        Assert.Equal(1, PlayerPrefs.GetInt(".subLevel.", 0));
+    }
+
+    [Fact]
+    public void StarsFromACompletedLevelUnlockTheNextWorld()
+    {
+        Level("0_14", save: () =>
+        {
+            for (int i = 0; i < 14; i++) PlayerPrefs.SetInt(".star.0" + i, 2);
+        });
+        Assert.False(LocalDB.sceneUnlocked[1]);
+        Drive();
+        Play.Do("wait 15");
+        Assert.Equal(LocalDB.SALT + 30, LocalDB.totalStar);
+        Assert.True(LocalDB.sceneUnlocked[1]);
+        Assert.Equal(1, PlayerPrefs.GetInt("Scene1", 0));
     }
 
     [Fact]
