@@ -28,7 +28,6 @@ public class UISprite : UIWidget
     float _fillAmount = 1;
     public float fillAmount { get { return _fillAmount; } set { _fillAmount = Mathf.Clamp01(value); } }
     public UIAtlas atlas { get; set; }
-    public string spriteName { get; set; }
 
     /// <summary>The art is not here: the sprite's size is its scale, as a pixel-perfect NGUI sprite's is.</summary>
     public UIAtlas.Sprite GetAtlasSprite()

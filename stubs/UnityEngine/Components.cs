@@ -91,11 +91,10 @@ namespace UnityEngine
         public Vector3 angularVelocity { get; set; }
         public RigidbodyConstraints constraints { get; set; }
         public bool freezeRotation { get; set; }
-        public float mass = 1;
-
+        /// <summary>A body of unit mass.</summary>
         public void AddForce(Vector3 force, ForceMode mode)
         {
-            velocity += mode == ForceMode.Impulse ? force / mass : force * (Time.fixedDeltaTime / mass);
+            velocity += mode == ForceMode.Impulse ? force : force * Time.fixedDeltaTime;
         }
 
         public void AddForceAtPosition(Vector3 force, Vector3 position, ForceMode mode) { AddForce(force, mode); }
@@ -106,14 +105,9 @@ namespace UnityEngine
         public Vector3 point { get; set; }
     }
 
-    /// <summary>Made by whoever raises OnCollisionEnter: the object hit and the contacts.</summary>
+    /// <summary>What OnCollisionEnter gets; nothing here raises it.</summary>
     public class Collision
     {
-        public Collision(Transform transform, params ContactPoint[] contacts)
-        {
-            this.transform = transform;
-            this.contacts = contacts;
-        }
         public Transform transform { get; private set; }
         public ContactPoint[] contacts { get; private set; }
     }
@@ -150,7 +144,7 @@ namespace UnityEngine
     public class Animation : Behaviour
     {
         readonly Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
-        public string playing;
+        string playing;
 
         public AnimationState this[string name]
         {

@@ -20,17 +20,14 @@ namespace UnityEngine
 
         /// <summary>Called once a frame after the behaviours' updates (the tween library hooks here).</summary>
         public static event Action LateFrame;
-        /// <summary>Called after a scene is loaded, with its name.</summary>
-        public static event Action<string> SceneLoaded;
         public static bool quit;
-        public static int frameCount;
 
         /// <summary>Starts from an empty world: no objects, time 0, Random seeded alike, PlayerPrefs read again from their file.</summary>
         public static void Reset()
         {
             foreach (GameObject go in roots.ToArray()) DestroyNow(go);
             roots.Clear(); behaviours.Clear(); logged.Clear(); toDestroy.Clear(); prefabs.Clear(); pendingLoads.Clear();
-            quit = false; frameCount = 0;
+            quit = false;
             Time.Reset();
             Random.seed = 0;
             Input.Clear();
@@ -58,18 +55,11 @@ namespace UnityEngine
                 EndFrame();
                 Input.Clear();
                 Time.Advance();
-                frameCount++;
             }
         }
 
         /// <summary>Runs frames for the given simulated seconds.</summary>
         public static void Run(float seconds) { Step(Math.Max(1, (int)Math.Round(seconds / Time.fixedDeltaTime))); }
-
-        /// <summary>Sends a message to every live behaviour, e.g. OnApplicationPause.</summary>
-        public static void Broadcast(string message, object value)
-        {
-            foreach (MonoBehaviour b in behaviours.ToArray()) if (Runs(b)) Call(b, message, value);
-        }
 
         static bool Runs(MonoBehaviour b)
         {
@@ -101,7 +91,6 @@ namespace UnityEngine
             Console.WriteLine("[scene] " + name);
             scenes[name]();
             op.isDone = true;
-            if (SceneLoaded != null) SceneLoaded(name);
         }
 
         internal static void Added(Component c)

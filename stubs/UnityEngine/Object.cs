@@ -27,7 +27,6 @@ namespace UnityEngine
             return ReferenceEquals(a, b);
         }
         public static bool operator !=(Object a, Object b) { return !(a == b); }
-        public static implicit operator bool(Object o) { return o != null; }
         public override bool Equals(object o) { return ReferenceEquals(this, o); }
         public override int GetHashCode() { return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this); }
         public override string ToString() { return name + " (" + GetType().Name + ")"; }
@@ -43,14 +42,7 @@ namespace UnityEngine
         internal bool prefab;
         internal bool keepOnLoad;
 
-        public GameObject() : this("New Game Object") { }
-
-        public GameObject(string name)
-        {
-            this.name = name;
-            new Transform().Attach(this);
-            Engine.roots.Add(this);
-        }
+        public GameObject(string name) : this(name, false, false) { }
 
         internal GameObject(string name, bool placeholder, bool prefab)
         {
@@ -62,7 +54,6 @@ namespace UnityEngine
         }
 
         public Transform transform { get { return (Transform)components[0]; } }
-        public GameObject gameObject { get { return this; } }
         public int layer { get; set; }
         public bool activeSelf { get { return activeSelfValue; } }
 

@@ -18,24 +18,22 @@ namespace UnityEngine
         internal static void Advance() { time += fixedDeltaTime; }
     }
 
-    public enum KeyCode { None, Escape, Home, Menu }
+    public enum KeyCode { Escape, Home, Menu }
 
-    /// <summary>Fed by the host for one frame at a time.</summary>
+    /// <summary>Keys are fed by the host for one frame at a time.</summary>
     public static class Input
     {
         static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>();
-        static readonly HashSet<int> down = new HashSet<int>(), up = new HashSet<int>();
-        public static Vector3 mousePosition { get; set; }
-        public static Vector3 acceleration { get; set; }
 
         public static bool GetKeyDown(KeyCode key) { return keys.Contains(key); }
-        public static bool GetMouseButtonDown(int button) { return down.Contains(button); }
-        public static bool GetMouseButtonUp(int button) { return up.Contains(button); }
-
         public static void PressKey(KeyCode key) { keys.Add(key); }
-        public static void MouseDown(int button) { down.Add(button); }
-        public static void MouseUp(int button) { up.Add(button); }
-        internal static void Clear() { keys.Clear(); down.Clear(); up.Clear(); }
+        internal static void Clear() { keys.Clear(); }
+
+        // The host has no mouse, touch or tilt: no button goes down and the device lies flat.
+        public static bool GetMouseButtonDown(int button) { return false; }
+        public static bool GetMouseButtonUp(int button) { return false; }
+        public static Vector3 mousePosition { get { return Vector3.zero; } }
+        public static Vector3 acceleration { get { return Vector3.zero; } }
     }
 
     public static class Screen
