@@ -245,7 +245,8 @@ namespace UnityEngine
         static int filling;
 
         /// <summary>Null public fields of a component or GameObject type (and null slots of arrays of them) get
-        /// blank children named after the field; null arrays and lists of those get empty ones.</summary>
+        /// blank children named after the field; null arrays and lists of those get empty ones. Fields hidden
+        /// from the inspector are left alone: the game sets them itself.</summary>
         internal static void FillPlaceholders(Component c)
         {
             if (filling > 3) return;
@@ -331,6 +332,13 @@ namespace UnityEngine
             {
                 Array n = Array.CreateInstance(a.GetType().GetElementType(), a.Length);
                 for (int i = 0; i < a.Length; i++) n.SetValue(Remap(a.GetValue(i), map), i);
+                return n;
+            }
+            System.Collections.IList list = v as System.Collections.IList;
+            if (list != null && v.GetType().IsGenericType)
+            {
+                System.Collections.IList n = (System.Collections.IList)Activator.CreateInstance(v.GetType());
+                foreach (object e in list) n.Add(Remap(e, map));
                 return n;
             }
             return v;
