@@ -15,7 +15,7 @@ public class IceSoundManager : MonoBehaviour
         public readonly HashSet<int> paused = new HashSet<int>();
     }
 
-    public readonly Dictionary<string, Channel> channels = new Dictionary<string, Channel>();
+    private readonly Dictionary<string, Channel> channels = new Dictionary<string, Channel>();
 
     public Channel GetChannel(string channel)
     {
