@@ -16,6 +16,7 @@ public static class Program
         Engine.Step();
         string line;
         while (!Engine.quit && (line = Console.ReadLine()) != null && Do(line)) { }
+        if (!Engine.quit) Engine.Quit();
     }
 
     /// <summary>Runs one command line; false for quit.</summary>

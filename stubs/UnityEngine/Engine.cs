@@ -22,6 +22,13 @@ namespace UnityEngine
         public static event Action LateFrame;
         public static bool quit;
 
+        /// <summary>Ends the run, writing the save as Unity writes PlayerPrefs when the application quits.</summary>
+        public static void Quit()
+        {
+            quit = true;
+            PlayerPrefs.Save();
+        }
+
         /// <summary>Starts from an empty world: no objects, time 0, Random seeded alike, PlayerPrefs read again from their file.</summary>
         public static void Reset()
         {

@@ -85,7 +85,7 @@ namespace UnityEngine
         public static void Quit()
         {
             Console.WriteLine("[application] quit");
-            Engine.quit = true;
+            Engine.Quit();
         }
 
         public static void OpenURL(string url) { Console.WriteLine("[application] open " + url); }

@@ -67,9 +67,10 @@ public class MainMenuTest
     }
 
     [Fact]
-    public void ExitAsksFirstAndYesQuits()
+    public void ExitAsksFirstAndYesQuitsWithTheSaveWritten()
     {
-        Menu();
+        Play.Start("MainMenu");
+        Play.Do("wait 3", "click LoginRewardDlg/Buy", "click Setting", "wait 1", "click Setting/Content/Gravity", "click Setting/Content/CloseBtn", "wait 1");
         Play.Do("click Exit", "wait 1");
         Assert.NotNull(Play.Active("ExitDlg"));
         Play.Do("click ExitDlg/No", "wait 1");
@@ -80,6 +81,12 @@ public class MainMenuTest
         Assert.False(Engine.quit);
         Play.Do("wait 0.3");
         Assert.True(Engine.quit);
+
+        Play.Start("MainMenu", keepSave: true);
+        Play.Do("wait 3");
+        Assert.Null(Play.Active("LoginRewardDlg"));
+        Assert.True(LocalDB.useGravitySensor);
+        Assert.Equal(600, LocalDB.gold - LocalDB.SALT);
     }
 
     [Fact]
