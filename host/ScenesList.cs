@@ -13,7 +13,25 @@ public static class ScenesList
         Engine.AddScene("Splash", () => Root("Splash", typeof(Splash), typeof(AsyncLoader), typeof(InitTaltetix)));
         Engine.AddScene("SplashTV", () => Root("SplashTV", typeof(SplashTV), typeof(AsyncLoader)));
         Engine.AddScene("SplashYiDongJiDi", () => Root("SplashYiDongJiDi", typeof(SplashYiDongJiDi), typeof(AsyncLoader)));
-        Scene("MainMenu", () => Root("MainMenu", typeof(MainMenu)));
+        Scene("MainMenu", () =>
+        {
+            // The background run, set up before the menu wakes as a loaded scene is: track tiles along z,
+            // each with a Body as deep as the tile is long plus the overlap, an ornament with each,
+            // the car's wheels and the range the car turns in.
+            GameObject root = Engine.SceneObject("MainMenu");
+            root.SetActive(false);
+            SceneRun run = ((MainMenu)Root("MainMenu", typeof(MainMenu))[0]).sceneRun;
+            run.scenes = Slots<Transform>(run.transform, "Scene", 4).ToList();
+            run.ornaments = Slots<Transform>(run.transform, "Ornament", 4).ToList();
+            for (int i = 0; i < run.scenes.Count; i++)
+            {
+                run.scenes[i].position = run.ornaments[i].position = new Vector3(0, 0, i * 30);
+                run.scenes[i].Find("Body").localScale = new Vector3(1, 1, 31);
+            }
+            run.wheels = Slots<Transform>(run.car, "Wheel", 4);
+            run.car_move_x_range = new Vector2(-3, 3);
+            root.SetActive(true);
+        });
         Scene("SelectLevel", () => Root("SelectLevel", typeof(SelectLevel)));
         Scene("Shop", () =>
         {
@@ -26,6 +44,16 @@ public static class ScenesList
         });
         Scene("lv0", () =>
         {
+            // The camera behind and above the car, its background anchor far ahead: the track and the
+            // props are spawned up to that anchor.
+            Engine.SceneObject("Main Camera").transform.position = new Vector3(0, 12, -15);
+            Engine.SceneObject("Main Camera/Bg").transform.localPosition = new Vector3(0, 0, 100);
+            // The track pieces' width, and each car's bullet prefab for each weapon.
+            foreach (string world in new[] { "Sand", "Ice", "Cake" })
+                foreach (string piece in new[] { "Start", "End", world + "1" })
+                    Prefab<Scene>("Scenes/" + world + "/" + piece).boundWidth = 12;
+            Transform[] bullets = Enumerable.Range(0, Global.TOTAL_WEAPON).Select(i => Prefab<Bullet>("Bullets/Bullet" + i).transform).ToArray();
+            for (int i = 0; i < Global.TOTAL_CAR; i++) Prefab<PlayerCar>("Cars/Car" + i).Bullets = bullets;
             Root("UIRoot/Camera/Anchor/GameUI", typeof(GameUI));
             Root("Game", typeof(Game));
             SlotMachine();
@@ -50,8 +78,10 @@ public static class ScenesList
     {
         SlotDlg slot = (SlotDlg)Root("Popup/Camera/Anchor/Popup/SlotDlg", typeof(SlotDlg))[0];
         Transform items = slot.transform.Find("Content/Items");
-        slot.itemReward = (SlotDlg.ITEM_TYPE[])Enum.GetValues(typeof(SlotDlg.ITEM_TYPE));
-        slot.itemProb = new[] { 10, 20, 10, 20, 5, 10, 25, 40 };
+        // The rarest first: the pick takes the first reward whose 100 - chance the roll reaches.
+        slot.itemReward = new[] { SlotDlg.ITEM_TYPE.goldX5000, SlotDlg.ITEM_TYPE.magnetX2, SlotDlg.ITEM_TYPE.shieldX2, SlotDlg.ITEM_TYPE.goldX1000,
+            SlotDlg.ITEM_TYPE.magnetX1, SlotDlg.ITEM_TYPE.shieldX1, SlotDlg.ITEM_TYPE.goldX500, SlotDlg.ITEM_TYPE.goldX100 };
+        slot.itemProb = new[] { 5, 10, 10, 10, 20, 20, 25, 40 };
         slot.itemList = Slots<Transform>(items, "Item", slot.itemReward.Length).Select(t => t.gameObject).ToArray();
         slot.initPosItem = Slots<Transform>(items, "Pos", 5);
     }
@@ -60,6 +90,12 @@ public static class ScenesList
     {
         GameObject go = Engine.SceneObject(path);
         return behaviours.Select(t => go.AddComponent(t)).ToArray();
+    }
+
+    /// <summary>The behaviour of that type on the prefab at a Resources path.</summary>
+    static T Prefab<T>(string path) where T : Component
+    {
+        return ((GameObject)Resources.Load(path)).GetComponent<T>();
     }
 
     static T[] Slots<T>(Transform parent, string name, int count) where T : Component

@@ -50,6 +50,8 @@ public class LevelTest
         float z = Z;
         Play.Do("wait 1");
         Assert.True(Z > z + 50);
+        Assert.True(GameUI.curSugar > 0);
+        Assert.Equal(GameUI.curSugar + "/36", Play.Active("GameUI/SugarNum").GetComponent<UILabel>().text);
 
         Play.Do("wait 15");
         Assert.NotNull(Play.Active("Popup/Complete"));
@@ -81,6 +83,11 @@ public class LevelTest
     {
         Level("0_1");
         Drive();
+        Play.Do("press LeftBtn", "wait 0.5");
+        float x = PlayerCar.instance.transform.position.x;
+        Assert.True(x < -2);
+        Play.Do("release LeftBtn", "press RightBtn", "wait 0.3", "release RightBtn");
+        Assert.True(PlayerCar.instance.transform.position.x > x + 2);
         Play.Do("click GameUI/Pause", "wait 1");
         Assert.NotNull(Play.Active("Popup/Pause"));
         float z = Z;
@@ -104,10 +111,19 @@ public class LevelTest
     }
 
     [Fact]
-    public void MagnetAndShieldUseTheirCountsThenAskBilling()
+    public void AWeaponFiresAndMagnetAndShieldUseTheirCountsThenAskBilling()
     {
-        Level("0_1", save: () => PlayerPrefs.SetInt(".shield.", LocalDB.SALT));
+        Level("0_1", save: () =>
+        {
+            PlayerPrefs.SetInt(".shield.", LocalDB.SALT);
+            PlayerPrefs.SetInt(".currentWeapon.", 0);
+        });
         Drive();
+        Transform bullet = Play.Active("Bullet").transform;
+        float z = bullet.position.z;
+        Assert.True(z > Z);
+        Play.Do("wait 0.1");
+        Assert.True(bullet.position.z > z);
         Play.Do("click GameUI/Magnet");
         Assert.Equal(0, LocalDB.magnetCount - LocalDB.SALT);
         Assert.True(PlayerCar.magnetState);

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -12,9 +13,14 @@ public class MainMenuTest
     }
 
     [Fact]
-    public void ButtonsOpenTheirDialogs()
+    public void TheBackgroundRunsAndButtonsOpenTheirDialogs()
     {
         Menu();
+        SceneRun run = Play.Active("MainMenu/sceneRun").GetComponent<SceneRun>();
+        foreach (Transform tile in run.scenes.Concat(run.ornaments))
+            Assert.True(tile.position.z > run.move.position.z - 60);
+        Assert.NotEqual(0, run.car.localPosition.x);
+        Assert.NotEqual(Quaternion.identity.eulerAngles, run.wheels[0].eulerAngles);
         foreach (var button in new[] { "Box:GiftDlg", "NewPlayerGift:NewPlayerGiftDlg", "Review:ReviewDlg" })
         {
             string[] pair = button.Split(':');
