@@ -54,6 +54,13 @@ public static class ScenesList
                     Prefab<Scene>("Scenes/" + world + "/" + piece).boundWidth = 12;
             Transform[] bullets = Enumerable.Range(0, Global.TOTAL_WEAPON).Select(i => Prefab<Bullet>("Bullets/Bullet" + i).transform).ToArray();
             for (int i = 0; i < Global.TOTAL_CAR; i++) Prefab<PlayerCar>("Cars/Car" + i).Bullets = bullets;
+            // The type of each prop that the level data names besides sugar. The car's changed bodies are
+            // Props/Bottle and Props/Oreo, so the pickups that change it have names of their own.
+            var props = new[] { ("Banana", Item.ITEM_TYPE.BANANA), ("Speed", Item.ITEM_TYPE.SPEED), ("Cup", Item.ITEM_TYPE.CUP),
+                ("Fence", Item.ITEM_TYPE.FENCE), ("Tomato", Item.ITEM_TYPE.TOMATO), ("Balloon", Item.ITEM_TYPE.BALLOON),
+                ("SceneTurn", Item.ITEM_TYPE.SCENE_TURN_TRIGGER), ("Magnet", Item.ITEM_TYPE.MAGNET), ("HelpTrigger", Item.ITEM_TYPE.HELP_TRIGGER),
+                ("ChangeSmall", Item.ITEM_TYPE.CHANGE_SMALL), ("ChangeBottle", Item.ITEM_TYPE.CHANGE_BOTTLE), ("ChangeOreo", Item.ITEM_TYPE.CHANGE_AREO) };
+            foreach (var (name, type) in props) Prefab<Item>("Props/" + name).type = type;
             Root("UIRoot/Camera/Anchor/GameUI", typeof(GameUI));
             Root("Game", typeof(Game));
             SlotMachine();

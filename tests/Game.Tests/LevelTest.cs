@@ -79,6 +79,28 @@ public class LevelTest
     }
 
     [Fact]
+    public void ItemsOnTheTrackTakeEffectAndCountForTheCupAndLifeTasks()
+    {
+        // 0_4 holds a banana, three cups, a fence and a speed pickup on the car's lane; seed 4 gives the task
+        // dialog and then the complete dialog.
+        Level("0_4", seed: 4);
+        Play.Do("click TaskDlg/CloseBtn", "wait 8.1");
+        Assert.True(PlayerCar.bananaState);
+        Play.Do("press LeftBtn", "wait 0.2", "release LeftBtn");
+        Assert.True(PlayerCar.instance.transform.position.x > 0.5f);
+        Play.Do("press RightBtn", "wait 0.2", "release RightBtn", "wait 3.5");
+        Assert.False(PlayerCar.bananaState);
+        Assert.Equal("3/3", Play.Active("GameUI/Task/Task1/Num").GetComponent<UILabel>().text);
+        Assert.Equal(2, GameUI.life);
+        Assert.NotNull(Play.Active("GameUI/Life/Missed/Icon3"));
+        Play.Do("wait 5.5");
+        Assert.Equal(Game.carSpeed * 1.5f, PlayerCar.moveSpeed);
+        Play.Do("wait 5");
+        Assert.NotNull(Play.Active("Popup/Complete"));
+        Assert.Equal(2, LocalDB.levelStars[0, 4]);
+    }
+
+    [Fact]
     public void PauseByButtonOrEscapeThenResumeRestartOrMenu()
     {
         Level("0_1");
