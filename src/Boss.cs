@@ -404,7 +404,7 @@ public class Boss : MonoBehaviour
         sideMovePosX = 0f;
         curAttackCount = 0;
         //这里计算总共的攻击次数
-        curBall1 = curBall2 = null;
+        recycleAllBalls();
         curBall1TargetX = curBall2TargetX = 0f;
         curBall1MovingX = curBall2MovingX = false;
         moveSpeed = Game.carSpeed * Time.fixedDeltaTime * Vector3.forward;

@@ -401,7 +401,7 @@ public class Game : MonoBehaviour
         camComplete = true;
         rotateScene = false;
         rotateAngle = 0;
-        camTrans.eulerAngles = new Vector3(8, 0, 0);
+        camTrans.eulerAngles = new Vector3(8, isRevive && PlayerCar.fightingBoss ? 180 : 0, 0);
         Vector3 v = camTrans.position;
         v.y = 12;
         camTrans.position = v;
@@ -668,8 +668,8 @@ public class Game : MonoBehaviour
                 camTrans.eulerAnglesTo(0.5f, euler, false);
                 Vector3 position = camTrans.position;
                 position.y = 42;
-                // camUped and camComplete change only when the tween ends, so resume during the
-                // move takes the immediate branch and the tween still finishes later.
+                // camUped and camComplete change only when the tween ends; resume during the move
+                // kills it and lowers the camera from where it is.
                 camTrans.positionTo(0.5f, position, false).setOnCompleteHandler((c) =>
                 {
                     camUped = true;
@@ -682,9 +682,9 @@ public class Game : MonoBehaviour
 
     public void resume(bool downCamera = true)
     {
-        // The camera is lowered only if it finished rising; gameplay and the boss resume only
+        // The camera is lowered if it is up or still rising; gameplay and the boss resume only
         // after the lowering tween ends.
-        if (camComplete && downCamera && camUped)
+        if (downCamera && (camUped || !camComplete))
         {
             camComplete = false;
             Go.killAllTweensWithTarget(camTrans);

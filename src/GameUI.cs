@@ -207,6 +207,7 @@ public class GameUI : BaseUI {
 	bool shieldForceTipped = false;
 	float normalHelpTime = 0;
 	UISpriteAnimation forceHelpTip = null;
+	Vector3 forceHelpTipScale = Vector3.one;
 	UISpriteAnimation normalHelp = null;
 
 	Transform taskLossLife = null;
@@ -329,6 +330,7 @@ public class GameUI : BaseUI {
 		if (SelectLevel.curBigLevel == 0 && SelectLevel.curSubLevel == 0) {
 			forceHelpTip = trans.Find("ForceHelpTip").GetComponent<UISpriteAnimation>();
 			forceHelpTip.RebuildSpriteList();
+			forceHelpTipScale = forceHelpTip.transform.localScale;
 		} else {
 			UnityEngine.Object.Destroy(trans.Find("ForceHelpTip").gameObject);
 		}
@@ -523,7 +525,7 @@ public class GameUI : BaseUI {
 		}
 	}
 
-	void FixedUpdate() {
+	void Update() {
 		//for android
 		if ( TaskDlg.firstShow || Game.bossCamChanging ){
 			return;
@@ -536,6 +538,12 @@ public class GameUI : BaseUI {
 			if (this.forceHelpBg == null || !this.forceHelpBg.gameObject.active) {
 				Facade.Instance.SendNotification (5);
 			}
+			return;
+		}
+	}
+
+	void FixedUpdate() {
+		if ( TaskDlg.firstShow || Game.bossCamChanging ){
 			return;
 		}
 
@@ -860,6 +868,7 @@ public class GameUI : BaseUI {
 
 	public void updateScore(float carZ) {
 		score = (int)(Global.score + Global.distance);
+		scoreNum.text = score.ToString();
 		
 		if (carZ > 0 && levelTotalDis > 0){
 			Vector3 pos = percentIdentify.localPosition;
@@ -1653,7 +1662,7 @@ public class GameUI : BaseUI {
 			if (forceHelpTip != null) {
 				CommonUtil.SetActiveSelf(forceHelpTip.gameObject, true);
 				forceHelpTip.gotoAndStop(0);
-				forceHelpTip.transform.localScale *= 1.2f;
+				forceHelpTip.transform.localScale = forceHelpTipScale * 1.2f;
 			}
 			magnetForceTipped = true;
 
@@ -1669,7 +1678,7 @@ public class GameUI : BaseUI {
 			if (forceHelpTip != null) {
 				CommonUtil.SetActiveSelf(forceHelpTip.gameObject, true);
 				forceHelpTip.gotoAndStop(1);
-				forceHelpTip.transform.localScale *= 1.2f;
+				forceHelpTip.transform.localScale = forceHelpTipScale * 1.2f;
 			}
 			shieldForceTipped = true;
 

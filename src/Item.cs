@@ -358,11 +358,12 @@ public class Item : MonoBehaviour {
 						trans.position = p;
 						return false;
 					}
-					targetPos.y += carHeight;
 					// A car y above 90 is treated as out of range, so the target falls back to
 					// carHeight alone instead of car y plus carHeight.
 					if(targetPos.y > 90){
 						targetPos.y = carHeight;
+					}else{
+						targetPos.y += carHeight;
 					}
 					trans.position = Vector3.Lerp(p, targetPos, 0.2f);//移动糖果
 					// After 0.3 seconds of pulling the item snaps onto the target, so a slow lerp

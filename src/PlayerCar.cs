@@ -314,7 +314,7 @@ public class PlayerCar : MonoBehaviour {
 
             this.endHalfLen = Game.endSceneHalf;
 
-            this.cubeLayer = LayerMask.NameToLayer("Cube");
+            this.cubeLayer = 1 << LayerMask.NameToLayer("Cube");
 
             secondSkillId = LocalDB.carSkill2Id[LocalDB.curCarIdx];
         }
@@ -554,7 +554,7 @@ public class PlayerCar : MonoBehaviour {
                     Physics.gravity = hit.normal.normalized * -gravity;
                     float angle = Vector3.Angle(this.trans.TransformDirection(Vector3.up), hit.normal.normalized);
                     if (Vector3.Cross(this.trans.up, hit.normal.normalized).z < 0f) {
-                        angle *= -angle;
+                        angle = -angle;
                     }
                     if (angle < 0f) {
                         this.trans.RotateAround(this.trans.position, this.trans.forward, angle * 0.007f);
@@ -1975,7 +1975,7 @@ public class PlayerCar : MonoBehaviour {
     }
 
     public void changeWeapon(int weaponIndex = -1) {
-        Bullet.resetDamage(weaponIndex);
+        Bullet.resetDamage(Mathf.Min(weaponIndex, 2));
         if (weaponIndex >= 0) {
             this.weaponTest = true;
             // Indices of 3 and above are treated as weapon 2.
@@ -1990,7 +1990,7 @@ public class PlayerCar : MonoBehaviour {
         this.weaponTestIndex = weaponIndex;
         // The weapon root is hidden with all its children. Only the chosen child is switched back
         // on below.
-        Transform bulletTrans = this.trans.Find("Weapon");
+        Transform bulletTrans = base.transform.Find("Weapon");
         CommonUtil.SetActiveRecursively(bulletTrans.gameObject, false);
         if (weaponIndex >= 0) {
             this.canShoot = true;
@@ -2036,9 +2036,9 @@ public class PlayerCar : MonoBehaviour {
             // Speed moves toward max by 0.3 per fixed step. For example, starting from 20% of a
             // max of 50, that is 10 to 50 in about 134 steps.
             if (PlayerCar.moveSpeed > PlayerCar.initMaxSpeed) {
-                PlayerCar.moveSpeed -= 0.3f;
+                PlayerCar.moveSpeed = Mathf.Max(PlayerCar.moveSpeed - 0.3f, PlayerCar.initMaxSpeed);
             } else if (PlayerCar.moveSpeed < PlayerCar.initMaxSpeed) {
-                PlayerCar.moveSpeed += 0.3f;
+                PlayerCar.moveSpeed = Mathf.Min(PlayerCar.moveSpeed + 0.3f, PlayerCar.initMaxSpeed);
             }
             PlayerCar.camDisZ = Mathf.Lerp(PlayerCar.camDisZ, PlayerCar.initCamDisZ, 0.01f);
             // Easing stops only when speed is within 0.1 of max and the camera is within 0.1 of

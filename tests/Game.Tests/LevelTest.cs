@@ -52,6 +52,8 @@ public class LevelTest
         Assert.True(Z > z + 50);
         Assert.True(GameUI.curSugar > 0);
         Assert.Equal(GameUI.curSugar + "/36", Play.Active("GameUI/SugarNum").GetComponent<UILabel>().text);
+        Assert.True(GameUI.score > 0);
+        Assert.Equal(GameUI.score.ToString(), Play.Active("GameUI/ScoreNum").GetComponent<UILabel>().text);
 
         Play.Do("wait 15");
         Assert.NotNull(Play.Active("Popup/Complete"));
@@ -72,6 +74,9 @@ public class LevelTest
         });
         Assert.False(LocalDB.sceneUnlocked[1]);
         Drive();
+        // From a fifth of the level's speed of 100 up to it, 0.3 a step.
+        Play.Do("wait 2");
+        Assert.Equal(Game.carSpeed, PlayerCar.moveSpeed);
         Play.Do("wait 15");
         Assert.Equal(LocalDB.SALT + 30, LocalDB.totalStar);
         Assert.True(LocalDB.sceneUnlocked[1]);
