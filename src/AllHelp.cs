@@ -13,17 +13,20 @@ public class AllHelp : BasePopupUI
     private float leftOriginX;
     private float rightOriginX;
     private float btnMoveX = 0.6f;
+    void Update()
+    {
+        if (Input.GetKeyDown(KeyCode.Escape))
+        {
+            Hide();
+        }
+    }
+
     /// <summary>
     /// Bobs the arrow buttons in opposite directions, reversing when the left one passes 15 units
     /// either side of its start.
     /// </summary>
     void FixedUpdate()
     {
-        if (Input.GetKeyDown(KeyCode.Escape))
-        {
-            Hide();
-            return;
-        }
         Vector3 leftPos = leftBtn.localPosition;
         Vector3 rightPos = rightBtn.localPosition;
         if (leftPos.x > leftOriginX + 15)

@@ -55,6 +55,7 @@ public class ExportInfo : MonoBehaviour {
 		for(;i < childCount;i++)
 		{
 			child = root.GetChild(i);
+			info = null;
 			infoName = child.name;
 			// Only the text before the first '_' becomes the exported name, e.g. "Tree_03" gives
 			// "Tree"; names without '_' are kept whole.
@@ -86,8 +87,7 @@ public class ExportInfo : MonoBehaviour {
 					info = new ItemInfo(infoName, System.Math.Round(pos.x,1),System.Math.Round(pos.y,1),System.Math.Round(pos.z,1),item.id);
 				}
 			}
-			// info is not reset per child, so a child matching no branch repeats the previous
-			// entry (or stays null before any match).
+			// A child matching no branch leaves its entry null.
 			infos[i] = info;
 		}
 		if(type == Type.SCENE)

@@ -66,7 +66,6 @@ public class FailedDlg: FrameDlg
             circle = content.Find("Circle");
             bar1 = content.Find("Bar1");
             bar2 = content.Find("Bar2");
-            // barOriginScale is recorded but not read again in this file.
             frame = transform.Find("Bg/TopFrame/Right");
             barOriginScale = bar1.localScale;
         }
@@ -154,9 +153,10 @@ public class FailedDlg: FrameDlg
         failedTitle.localScale = scale * 0.1f;
         failedTitle.scaleTo(0.3f, scale).setOnCompleteHandler(delegate(AbstractGoTween obj)
         {
-            // Both bars grow to three times bar1's current height. Spinning turns on only after
-            // the title pops in.
-            scale = bar1.localScale;
+            // Both bars grow from bar1's original height to three times it. Spinning turns on only
+            // after the title pops in.
+            scale = barOriginScale;
+            bar1.localScale = bar2.localScale = scale;
             scale.y *= 3;
             bar1.scaleTo(0.5f, scale);
             bar2.scaleTo(0.5f, scale);

@@ -87,10 +87,9 @@ public class HelpDlg : BasePopupUI {
 	}
 	
 	/// <summary>
-	/// Closes on release of a press that began after showing, after more than 5 s of fixed time, or
-	/// on Escape.
+	/// Closes on release of a press that began after showing, after more than 5 s, or on Escape.
 	/// </summary>
-	private void FixedUpdate () {
+	private void Update () {
 		if(mouseDown) {
 			if(Input.GetMouseButtonUp(0)) {
 				Hide();
@@ -105,7 +104,7 @@ public class HelpDlg : BasePopupUI {
 			Hide();
 			return;
 		}
-		showTime+=Time.fixedDeltaTime;
+		showTime+=Time.deltaTime;
 		if(Input.GetKeyDown(KeyCode.Escape)){
 			Hide();
 			return;

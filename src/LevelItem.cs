@@ -108,7 +108,7 @@ class LevelItem {
 		
 		this.unlocked = unlock;
 		if(unlock) {
-			if(subLevel == maxSubLevel) {
+			if(subLevel == maxSubLevel && bigLevel == LocalDB.maxBigLevel) {
 				CommonUtil.SetActiveSelf(this.backBg, false);
 			}
 			else {

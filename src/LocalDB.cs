@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using LitJsonX;
 
@@ -462,10 +463,15 @@ public sealed class LocalDB
 		{
 			hasLoginReward = false;
 			
-			// The date is parsed with the current culture, matching DateTime.ToString in
-			// updateLoginReward. A reward is due only when today is a later calendar day. If the
-			// clock moved backwards, no reward is given.
-			DateTime lastT = DateTime.Parse(lastLoginDate);
+			// updateLoginReward writes the date with the invariant culture; an older save has the
+			// device culture's form, and a date that parses in neither counts as long past. A
+			// reward is due only when today is a later calendar day. If the clock moved
+			// backwards, no reward is given.
+			DateTime lastT;
+			if(!DateTime.TryParse(lastLoginDate, CultureInfo.InvariantCulture, DateTimeStyles.None, out lastT))
+			{
+				DateTime.TryParse(lastLoginDate, out lastT);
+			}
 			if(now.Year > lastT.Year)
 			{
 				hasLoginReward = true;
@@ -1105,7 +1111,7 @@ public sealed class LocalDB
 		{
 			loginDay ++;
 			PlayerPrefs.SetInt(LOGIN_DAY, loginDay);
-			PlayerPrefs.SetString(LOGIN_DATE, DateTime.Today.ToString());
+			PlayerPrefs.SetString(LOGIN_DATE, DateTime.Today.ToString(CultureInfo.InvariantCulture));
 		}
 	}
 }

@@ -183,7 +183,7 @@ public class MainMenu : BaseUI
         }
     }
 
-    void OnDestory()
+    void OnDestroy()
     {
         LocalDB.save();
     }

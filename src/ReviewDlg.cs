@@ -4,7 +4,7 @@ using UnityEngine;
 
 public class ReviewDlg : BasePopupUI
 {
-	private void FixedUpdate()
+	private void Update()
 	{
 		// Escape closes the dialog the same way "No" does.
 		if (Input.GetKeyDown(KeyCode.Escape))

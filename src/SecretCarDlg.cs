@@ -61,7 +61,10 @@ public class SecretCarDlg : BasePopupUI
 				LevelItem.clickedItemName = SelectLevel.curBigLevel + "_" + SelectLevel.curSubLevel;
 				Facade.Instance.SendNotification(2, "lv" + SelectLevel.curBigLevel);
 			}
-			Game.instance.resume(true);
+			if (Game.instance != null)
+			{
+				Game.instance.resume(true);
+			}
 			break;
 		}
 	}

@@ -133,7 +133,7 @@ public class SelectLevel : BaseUI
 		Facade.Instance.RegisterMediator(new SelectLevelMediator(this));
 	}
 
-	private void FixedUpdate()
+	private void Update()
 	{
 		if (Input.GetKeyDown(KeyCode.Escape))
 		{
@@ -160,7 +160,11 @@ public class SelectLevel : BaseUI
 			mouseDownPos = mousePosition;
 			scrollDis = 0f;
 		}
-		mousePosition = leftBtn.localPosition;
+	}
+
+	private void FixedUpdate()
+	{
+		Vector3 mousePosition = leftBtn.localPosition;
 		Vector3 localPosition = rightBtn.localPosition;
 		// Arrow buttons bob in opposite directions, reversing at 15 units either side of their
 		// origin.
@@ -516,8 +520,12 @@ public class SelectLevel : BaseUI
 
 	public override void Hide()
 	{
-		items = null;
 		base.Hide();
+	}
+
+	private void OnDestroy()
+	{
+		items = null;
 	}
 
 	public void updateGoldNums()

@@ -18,11 +18,13 @@ public class SettingDlg : FrameDlg {
 	/// Escape or Home closes the dialog. In gravity mode, the icon rocks 1 degree per physics step
 	/// and reverses once it passes 30 degrees either way.
 	/// </summary>
-	void FixedUpdate() {
+	void Update() {
 		if(Input.GetKeyDown(KeyCode.Escape) || Input.GetKeyDown(KeyCode.Home)) {
 			this.Hide();
 		}
-		
+	}
+
+	void FixedUpdate() {
 		if(LocalDB.useGravitySensor) {
 			Vector3 angle = gravityBtn.transform.localEulerAngles;
 			// DeltaAngle maps the Euler angle into -180..180, so 350 reads as -10 and the bound

@@ -54,7 +54,9 @@ public class ShieldNoEnough : FrameDlg {
 		case "Close":
 			SoundManager.PlaySound(0);
 			this.Hide();
-			Game.instance.resume(true);
+			if(Game.instance != null){
+				Game.instance.resume(true);
+			}
 			break;
 		}
 	}

@@ -261,16 +261,17 @@ public class Shop : MonoBehaviour
 		curTab = CAR_TAB;
 	}
 	
-	void FixedUpdate(){
+	void Update(){
 		if(Input.GetKeyDown(KeyCode.Escape)){
 			if(BasePopupUI.HasUIShow() || SlotDlg.isShow){
 				return;
 			}
 			stopBubble(true);
 			Facade.Instance.SendNotification(25);
-			return;
 		}
-		
+	}
+	
+	void FixedUpdate(){
 		moveInterval += Time.fixedDeltaTime;
 		
 		if(leftBtn.gameObject.active){

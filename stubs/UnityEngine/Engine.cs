@@ -32,7 +32,7 @@ namespace UnityEngine
         /// <summary>Starts from an empty world: no objects, time 0, Random seeded alike, PlayerPrefs read again from their file.</summary>
         public static void Reset()
         {
-            foreach (GameObject go in roots.ToArray()) DestroyNow(go);
+            foreach (GameObject go in roots.ToArray()) DestroyNow(go, false);
             roots.Clear(); behaviours.Clear(); logged.Clear(); toDestroy.Clear(); prefabs.Clear(); pendingLoads.Clear();
             quit = false;
             Time.Reset();
@@ -161,7 +161,8 @@ namespace UnityEngine
 
         internal static void DestroyLater(Object o) { if ((object)o != null && !toDestroy.Contains(o)) toDestroy.Add(o); }
 
-        internal static void DestroyNow(Object o)
+        /// <summary>Destroys at once; OnDestroy goes to the behaviours that woke, but not when the world is reset.</summary>
+        internal static void DestroyNow(Object o, bool message = true)
         {
             if ((object)o == null || o.destroyed) return;
             GameObject go = o as GameObject;
@@ -171,7 +172,7 @@ namespace UnityEngine
                 foreach (Transform t in go.transform.Descendants(true).ToList())
                 {
                     t.gameObject.destroyed = true;
-                    foreach (Component c in t.gameObject.components) { c.destroyed = true; Forget(c); }
+                    foreach (Component c in t.gameObject.components) { Destroying(c, message); c.destroyed = true; Forget(c); }
                 }
                 go.transform.parent = null;
                 roots.Remove(go);
@@ -180,11 +181,18 @@ namespace UnityEngine
             Component comp = o as Component;
             if (comp != null)
             {
+                Destroying(comp, message);
                 comp.destroyed = true;
                 comp.gameObject.components.Remove(comp);
                 Forget(comp);
             }
             else o.destroyed = true;
+        }
+
+        static void Destroying(Component c, bool message)
+        {
+            MonoBehaviour b = c as MonoBehaviour;
+            if (message && b != null && b.awoken) Call(b, "OnDestroy", null);
         }
 
         static void Forget(Component c) { if (c is MonoBehaviour) behaviours.Remove((MonoBehaviour)c); }

@@ -37,6 +37,16 @@ public class ExportInfoTest
             Assert.Equal(new[] { "Start", "Sand1", "End" }, Engine.Roots.Where(r => r.GetComponents<Scene>().Length > 0).Select(r => r.name));
             Assert.Equal(2, Engine.Roots.Count(r => r.name == "Sugar"));
             Assert.Equal(10, Engine.Roots.Single(r => r.name == "SandOrna").transform.position.z);
+
+            // A child that is neither an item nor on the layer leaves its entry empty.
+            Engine.AddScene("0_1", () =>
+            {
+                Export("Props", ExportInfo.Type.PROP, "Sugar_1:20");
+                new GameObject("Marker").transform.parent = Engine.SceneObject("Props").transform;
+            });
+            Application.LoadLevel("0_1");
+            Play.Do("wait 0.1");
+            Assert.EndsWith("},null]", File.ReadAllText(Path.Combine(data, "Prop", "Props0_1.txt")).Trim());
         }
         finally
         {

@@ -118,12 +118,17 @@ public class MainMenuTest
         Play.Do("click LoginRewardDlg/Buy", "wait 1");
         Assert.Null(Play.Active("LoginRewardDlg"));
         Assert.Equal(600, LocalDB.gold - LocalDB.SALT);
-        Assert.Equal(DateTime.Today.ToString(), PlayerPrefs.GetString(".loginDate", ""));
+        Assert.Equal(DateTime.Today.ToString(System.Globalization.CultureInfo.InvariantCulture), PlayerPrefs.GetString(".loginDate", ""));
 
         Play.Do("click Play", "wait 3");
         Menu(true);
         Assert.False(LocalDB.hasLoginReward);
         Assert.Null(Play.Active("LoginRewardDlg"));
+
+        // A date saved in another culture's form, before the device's changed.
+        Play.Start("MainMenu", () => PlayerPrefs.SetString(".loginDate", new DateTime(2026, 11, 30).ToString(new System.Globalization.CultureInfo("de-DE"))));
+        Play.Do("wait 3", "click LoginRewardDlg/Buy", "wait 1", "click Play", "wait 3");
+        Assert.Equal("SelectLevel", Application.loadedLevelName);
     }
 
     [Fact]

@@ -11,6 +11,6 @@ public class TimeUtilTest
         Assert.Equal("00:01:07", TimeUtil.FormatMilliSecondsToString(1075));
         Assert.Equal("00:00:005", TimeUtil.FormatMilliSecondsToString(5, 3));
         Assert.Equal("1:02:05", TimeUtil.FormatSecondToString(3725));
-        Assert.Equal(":432", TimeUtil.FormatMilliSecondsToString(3725432, 3, false));
+        Assert.Equal("62:05:432", TimeUtil.FormatMilliSecondsToString(3725432, 3, false));
     }
 }

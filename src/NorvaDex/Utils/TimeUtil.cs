@@ -66,14 +66,14 @@ namespace NorvaDex.Utils
             var sec = seconds - min * 60;
 
             string timeStr = string.Empty;
-            // Under an hour both parts are padded to two digits, for example 125 s gives "02:05".
-            if (min < 60)
+            // Under an hour, or without the hour shown, both parts are padded to two digits, for
+            // example 125 s gives "02:05" and 3725 s "62:05".
+            if (min < 60 || !isShowHour)
             {
                 timeStr = string.Format("{0}:{1}", (min < 10 ? ZERO + min : min.ToString()), (sec < 10 ? ZERO + sec : sec.ToString()));
             }
             else
             {
-                // With an hour or more and isShowHour false, the result stays empty.
                 if (isShowHour)
                 {
                     //小时
